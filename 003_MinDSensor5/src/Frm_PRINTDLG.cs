@@ -2404,7 +2404,7 @@ namespace MinDSensor5
                 // Example: mid 30, slow 30, θ 10 fails 5, 6 and 7 and gives 8 through mid + slow =
                 // 60.
                 comentNum = "5";
-            } else if (theta < slow && mid < slow && theta >= 25) {
+            } else if (theta < slow && mid < slow && slow >= 25) {
                 comentNum = "6";
             } else if (slow < theta && mid < theta && theta >= 25) {
                 comentNum = "7";
