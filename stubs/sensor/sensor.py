@@ -4,7 +4,9 @@
 Not the real sensor: one pseudo-terminal per channel, linked under the port name that the settings
 give (Mono opens a port name as a path, so COM1 in the working folder works), speaking the
 protocol that _SerialPortManager expects:
-  "S\\r"  echoed; stops the stream
+  "S\\r"  echoed; stops the stream, then a 0x00 idle byte every 0.1 s until the next command
+         (the host skips 00 bytes; under Mono, SerialPort.ReadExisting in the host's pause loop
+         waits until at least one byte comes)
   "R\\r"  echoed, then a help text holding "A,B,I,R +CR "
   "I\\r"  echoed, then "ID:" and an id
   "B\\r" (start), "G\\r" (resume)  ":::" then samples, two bytes each, about 300 a second
@@ -47,12 +49,15 @@ class Channel:
         os.symlink(os.ttyname(self.slave), port)
         self.line = b""
         self.streaming = False
+        self.idle = None
         self.start = 0.0
         self.sent = 0
 
     def command(self, cmd):
+        self.idle = None
         if cmd == b"S":
             self.streaming = False
+            self.idle = time.monotonic()
             os.write(self.master, b"S\r")
         elif cmd == b"R":
             self.streaming = False
@@ -78,6 +83,10 @@ class Channel:
                 self.line += bytes([b])
 
     def stream(self):
+        if self.idle is not None and time.monotonic() - self.idle >= 0.1:
+            self.idle = time.monotonic()
+            if select.select([], [self.master], [], 0)[1]:  # not while nobody reads
+                os.write(self.master, b"\0")
         if not self.streaming:
             return
         due = int((time.monotonic() - self.start) * RATE)
