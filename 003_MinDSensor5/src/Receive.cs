@@ -57,17 +57,10 @@ namespace MinDSensor5
                 }
                 return true;
             }
+            // 一時停止中：メインループが再開する
             foreach (_SerialPortManager manager in _managers)
             {
-                if (manager.ComStatus == ComStatus.Pause)
-                {
-                    manager.Start();
-                }
-                else
-                {
-                    // リセット後はメインループが終わっているので、新しいスレッドで始める
-                    StartThread(manager);
-                }
+                manager.Start();
             }
             return true;
         }
@@ -91,7 +84,8 @@ namespace MinDSensor5
         }
 
         /// <summary>
-        /// 停止。exitがtrueならポートを閉じて終了し、次のStartで作り直す。falseならリセット。
+        /// 停止。exitがtrueなら終了、falseならセンサーをリセットする。どちらもメインループを
+        /// 抜けるとポートが閉じられるので、次のStartで作り直す。
         /// </summary>
         public void Stop(bool exit)
         {
@@ -99,10 +93,7 @@ namespace MinDSensor5
             {
                 manager.ComStatus = exit ? ComStatus.Exit : ComStatus.Reset;
             }
-            if (exit)
-            {
-                _managers = new List<_SerialPortManager>();
-            }
+            _managers = new List<_SerialPortManager>();
         }
     }
 }
