@@ -268,7 +268,7 @@ namespace AlphaHidDevice
                     System.IntPtr.Zero);
 
                 // DevicePath begins right after the 4-byte cbSize field.
-                IntPtr pdevPath = new IntPtr(DDD.ToInt32() + 4);
+                IntPtr pdevPath = new IntPtr(DDD.ToInt64() + 4);
                 String mes = Marshal.PtrToStringAuto(pdevPath);
                 // The path has already been copied into a managed string, so the buffer can be
                 // freed before matching.
