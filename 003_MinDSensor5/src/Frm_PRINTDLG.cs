@@ -1736,6 +1736,10 @@ namespace MinDSensor5
         /// stays true until curPageNumber reaches the AllPageNum counted in button2_Click.
         /// </summary>
         private void printDocument1_PrintPage(object sender, PrintPageEventArgs e) {
+            // PrintResult1 switches the page unit to millimetres; a printer whose pages share one
+            // Graphics (Mono's) would keep it for the pages after, so each page starts from the
+            // default unit.
+            e.Graphics.PageUnit = GraphicsUnit.Display;
             if (ChkNOUHA.Checked) {
                 if (_printNouha == false) {
                     PrintAlpha(e);
