@@ -45,6 +45,23 @@ namespace MinDSensor5.Tests
         }
 
         [Fact]
+        public void ChannelsAddingAtOnceKeepTheirOwnBands()
+        {
+            Helpers.Reset(600, 600, 600);
+            Frm_MAINWIND.GetInstance();
+            DataManager dm1 = DataManager.GetInstance(1);
+            DataManager dm2 = DataManager.GetInstance(2);
+            double[] theta = Helpers.Sine(5);
+            double[] beta = Helpers.Sine(18);
+            System.Threading.Thread other = new System.Threading.Thread(() => { for (int i = 0; i < 60; i++) dm2.Add(beta); });
+            other.Start();
+            for (int i = 0; i < 60; i++) dm1.Add(theta);
+            other.Join();
+            Assert.All(dm1.ReceiveDataArray, u => Assert.Equal(0, u.SuperiorityRange));
+            Assert.All(dm2.ReceiveDataArray, u => Assert.Equal(4, u.SuperiorityRange));
+        }
+
+        [Fact]
         public void CorRateShowsTheSharesOfTheTwoChannels()
         {
             SettingManager sm = Helpers.Reset();

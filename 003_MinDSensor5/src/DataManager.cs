@@ -474,7 +474,12 @@ namespace MinDSensor5 {
         }
 
         public void Add(double[] dataArray) {
-            UnitData unitData = new UnitData(dataArray);
+            UnitData unitData;
+            // Both channels' receive threads add at about the same moment, and UnitData works in
+            // the shared SettingManager.Gain, so one second is computed at a time.
+            lock (sm) {
+                unitData = new UnitData(dataArray);
+            }
             
             // Stop check runs before the new sample is stored, so a non-serial run keeps exactly
             // TotalTime * 60 entries and the sample that reaches the limit is dropped. Only the
