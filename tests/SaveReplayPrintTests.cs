@@ -48,9 +48,13 @@ namespace MinDSensor5.Tests
                 Assert.Equal(28, fft[5].Split(',').Length);
                 Assert.StartsWith("2,2,", fft[5]);
 
-                Helpers.Reset();
-                dm1.CsvDataSet(path, 1);
-                dm2.CsvDataSet(path, 2);
+                Helpers.Reset(channels: 1);
+                Frm_MAINWIND.GetInstance().OpenFile(path);
+                Assert.Equal(2, sm.ModeFlag);
+                Assert.Equal(2, sm.ChannelCount);
+                Assert.Equal(120, sm.DuringTime);
+                Assert.Equal(2, dm2.NowIndex);
+                Assert.Single(Helpers.Field<System.Collections.Generic.List<Marking>>(Frm_ALPHA.GetInstance(), "_markings"));
                 Assert.Equal(3, dm1.GetDataCount());
                 Assert.Equal(3, dm2.GetDataCount());
                 Assert.Equal(ch1, dm1.ReceiveDataArray[2].DataArray.ToArray());
