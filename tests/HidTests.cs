@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using System.Threading.Tasks;
 using AlphaHidDevice;
 using Xunit;
 
@@ -17,6 +18,7 @@ namespace MinDSensor5.Tests
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("ALPHAHID_UNITS", null);
+            Environment.SetEnvironmentVariable("ALPHAHID_REPORTS", null);
         }
 
         static void WaitFor(Func<bool> condition)
@@ -38,6 +40,7 @@ namespace MinDSensor5.Tests
             try
             {
                 Assert.True(device.isDevValid());
+                Assert.True(Helpers.Field<Thread>(device, "receThread").IsBackground);
                 WaitFor(() => reports > 1 && device.mode == 1);
                 Assert.Equal("1.2.0.3", device.GetVerString());
 
@@ -60,6 +63,18 @@ namespace MinDSensor5.Tests
                 device.CloseDev();
             }
             Assert.False(device.isDevValid());
+            device.CloseDev();                             // a second close has nothing to do
+        }
+
+        [Fact]
+        public void EachReportIsDecodedAtOnceAndClosingEndsAWaitingRead()
+        {
+            Environment.SetEnvironmentVariable("ALPHAHID_REPORTS", "1");   // one report, then silence
+            AlphaDevice device = new AlphaDevice();
+            WaitFor(() => device.mode == 1);
+            Task close = Task.Run(() => device.CloseDev());
+            Assert.True(close.Wait(5000), "CloseDev still waits for a report");
+            Assert.False(device.isDevValid());
         }
 
         [Fact]
@@ -70,6 +85,8 @@ namespace MinDSensor5.Tests
             ProbeDevice b = new ProbeDevice();
             ProbeDevice none = new ProbeDevice();
             ProbeDevice c = null;
+            int bReports = 0;
+            b.HasNewDataHandler += (s, e) => bReports++;
             try
             {
                 Assert.True(a.isDevValid() && b.isDevValid());
@@ -83,6 +100,10 @@ namespace MinDSensor5.Tests
                 Assert.True(a.isDevValid());
                 Assert.False(b.isDevValid());
                 Assert.Equal("", b.Slot.devName);
+                Thread.Sleep(150);
+                int held = bReports;
+                Thread.Sleep(300);
+                Assert.Equal(held, bReports);              // its failed reads end the reader
 
                 Environment.SetEnvironmentVariable("ALPHAHID_UNITS", "2");
                 c = new ProbeDevice();

@@ -19,11 +19,21 @@ namespace AlphaHidDevice
             if (thisHidData != null && thisHidData.isValid)
             {
                 receThread = new Thread(ReceThreadFunc);
+                // A background thread, so a reader still waiting for a report never keeps the
+                // process from exiting.
+                receThread.IsBackground = true;
                 receThread.Start();
             }
         }
         public void CloseDev()
         {
+            // Nothing is held when no unit was claimed or the device is already closed.
+            if (thisHidData == null)
+                return;
+            this.receThreadRun = false;
+            // Closing the read handle fails a read that is still waiting for a report, so the
+            // reader thread ends even when the unit sends nothing.
+             AlphaHidDll.CloseHandle(thisHidData.readHandle) ;
             if(receThread != null)
             {
                 // The flag is checked only between reads, so waiting ends once the loop notices it
@@ -34,13 +44,11 @@ namespace AlphaHidDevice
                     Thread.Sleep(1);
                 }
             }
-             // Handles are closed only after the reader thread has exited, so it never reads from
-             // a closed handle.
+             // The write handle is closed only after the reader thread has exited.
              AlphaHidDll.CloseHandle(thisHidData.writeHandle) ;
-             AlphaHidDll.CloseHandle(thisHidData.readHandle) ;
             thisHidData.devName = "";
             thisHidData.isValid = false;
-            // After this, isDevValid returns false, and calling CloseDev again dereferences null.
+            // After this, isDevValid returns false, and calling CloseDev again does nothing.
             thisHidData = null;
         }
         ~AlphaDevice()
@@ -56,20 +64,19 @@ namespace AlphaHidDevice
         void ReceThreadFunc()
         {
             byte[] myBuf = new byte[readBufLen];
-            // The first report is read before the loop, so each pass publishes the report from the
-            // previous read while the next read fills myBuf.
-            this.ReadFile(thisHidData.readHandle, myBuf);
             while (receThreadRun)
             {
+                // Each pass reads a report and publishes it at once. A failed read (the unit
+                // unplugged or the handle closed) ends the thread.
+                if (!this.ReadFile(thisHidData.readHandle, myBuf))
+                    break;
                 lock (receBuf)
                 {
                     for (int i = 0; i < myBuf.Length; i++)
                         receBuf[i] = myBuf[i];
                 }
-                // myBuf is refilled before decoding, so Explain and the event always see the copy
-                // in receBuf, one report behind myBuf.
-                this.ReadFile(thisHidData.readHandle, myBuf);
                 Explain(receBuf);
+                arg.data = receBuf;
                 if (HasNewDataHandler != null)
                     HasNewDataHandler(this, arg);
                 Thread.Sleep(4);

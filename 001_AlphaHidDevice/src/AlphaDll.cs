@@ -187,6 +187,16 @@ namespace AlphaHidDevice
             {
                 thisHidData.writeHandle = CreateFile(thisHidData.devName);
                 thisHidData.readHandle = CreateFile(thisHidData.devName);
+                // A path that can't be opened (access denied) frees its slot again.
+                if (thisHidData.writeHandle.ToInt64() == INVALID_HANDLE_VALUE || thisHidData.readHandle.ToInt64() == INVALID_HANDLE_VALUE)
+                {
+                    CloseHandle(thisHidData.writeHandle);
+                    CloseHandle(thisHidData.readHandle);
+                    thisHidData.isValid = false;
+                    thisHidData.devName = String.Empty;
+                    thisHidData.readHandle = thisHidData.writeHandle = System.IntPtr.Zero;
+                    thisHidData = null;
+                }
             }
             return thisHidData;
         }
@@ -257,9 +267,10 @@ namespace AlphaHidDevice
                     System.IntPtr.Zero);
                 DevInterfaceDetailData.cbSize = Marshal.SizeOf(DevInterfaceDetailData);
                 IntPtr DDD = Marshal.AllocHGlobal(BuffSize);
-                // cbSize must be the fixed header size, a 4-byte field plus one character, not the
-                // buffer size. With 2-byte characters this writes 6.
-                Marshal.WriteInt32(DDD, 4 + Marshal.SystemDefaultCharSize);
+                // cbSize must be the fixed header size, not the buffer size: in a 64-bit process
+                // the padded 8, otherwise a 4-byte field plus one character (6 with 2-byte
+                // characters).
+                Marshal.WriteInt32(DDD, IntPtr.Size == 8 ? 8 : 4 + Marshal.SystemDefaultCharSize);
                 SetupDiGetDeviceInterfaceDetail(hDevInfo,
                     ref DevInterfaceData,
                     DDD,

@@ -57,8 +57,7 @@ namespace AlphaHidDevice
             devBroadcastDeviceInterface.dbcc_classguid = Guid.Empty;
             devBroadcastDeviceInterface.dbcc_name = System.IntPtr.Zero;
             // The all-interface-classes flag is why the class GUID is left empty.
-            RegisterDeviceNotification(wndHandle, devBroadcastDeviceInterface, DEVICE_NOTIFY_ALL_INTERFACE_CLASSES);
-            return true;
+            return RegisterDeviceNotification(wndHandle, devBroadcastDeviceInterface, DEVICE_NOTIFY_ALL_INTERFACE_CLASSES) != IntPtr.Zero;
         }
 
         [StructLayout(LayoutKind.Sequential)]

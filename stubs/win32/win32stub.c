@@ -5,7 +5,10 @@
  * AlphaHidDll64.dll.config. Not the real API: it exports only the calls the libraries make at
  * run time and emulates the units.
  *
- * ALPHAHID_UNITS (default 1) is the number of units attached, read at each enumeration. Each unit
+ * ALPHAHID_UNITS (default 1) is the number of units attached, read at each enumeration.
+ * ALPHAHID_REPORTS, when set, is the number of reports a unit sends on one handle before it falls
+ * silent: a read then waits until the handle is closed, as a read from a unit that sends nothing
+ * does. Each unit
  * keeps an id, a delay, running or stopped, time or UV selected, and its elapsed time. ReadFile
  * waits about 50 ms and builds a 64-byte status report from that state, laid out as
  * ReceInfoExplain.Explain decodes it. WriteFile applies the commands AlphaDevice sends.
@@ -36,6 +39,7 @@ typedef struct {
 typedef struct {
     int used;
     int unit;
+    int reports;     /* reports read on this handle */
 } Handle;
 
 static Unit units[MAX_UNITS];
@@ -93,9 +97,14 @@ int32_t SetupDiGetDeviceInterfaceDetail(intptr_t set, unsigned char *data, unsig
     memcpy(&index, data + 20, 4);
     snprintf(path, sizeof path, PATH_FORMAT, index);
     int32_t need = 4 + (int32_t)strlen(path) + 1;
+    int32_t header;
     if (required)
         *required = need;
     if (detail == NULL || size < need)
+        return 0;
+    /* cbSize must be the header size: the padded 8 in a 64-bit process, else 4 + one character. */
+    memcpy(&header, detail, 4);
+    if (header != (sizeof(void *) == 8 ? 8 : 5))
         return 0;
     strcpy((char *)detail + 4, path);     /* single-byte text after the 4-byte cbSize */
     return 1;
@@ -120,6 +129,7 @@ intptr_t CreateFile(const char *name, uint32_t access, uint32_t share, void *sec
         if (!handles[h].used) {
             handles[h].used = 1;
             handles[h].unit = unit;
+            handles[h].reports = 0;
             pthread_mutex_unlock(&lock);
             return h + 1;
         }
@@ -202,8 +212,14 @@ static void build_report(Unit *u, int unit, unsigned char *r)
 
 int32_t ReadFile(intptr_t handle, unsigned char *buf, uint32_t len, uint32_t *read, void *overlapped)
 {
+    const char *limit = getenv("ALPHAHID_REPORTS");
     usleep(50000);
     pthread_mutex_lock(&lock);
+    while (limit && unit_of(handle) && handles[handle - 1].reports >= atoi(limit)) {
+        pthread_mutex_unlock(&lock);      /* silent: wait until the handle is closed */
+        usleep(1000);
+        pthread_mutex_lock(&lock);
+    }
     Unit *u = unit_of(handle);
     if (u == NULL || len < 64) {
         pthread_mutex_unlock(&lock);
@@ -212,6 +228,7 @@ int32_t ReadFile(intptr_t handle, unsigned char *buf, uint32_t len, uint32_t *re
         return 0;
     }
     build_report(u, handles[handle - 1].unit, buf);
+    handles[handle - 1].reports++;
     pthread_mutex_unlock(&lock);
     if (read)
         *read = 64;
