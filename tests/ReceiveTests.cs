@@ -79,6 +79,11 @@ namespace MinDSensor5.Tests
                 {
                     Assert.True(Receive.GetInstance().Start());
                     Assert.Equal(2, sm.ChannelCount);
+                    Thread.Sleep(200);
+                    Receive.GetInstance().Pause();             // while the start still awaits the colons
+                    Thread.Sleep(2500);
+                    Assert.Equal(0, dm1.GetDataCount());
+                    Assert.True(Receive.GetInstance().Start());
                     Assert.True(WaitFor(() => dm1.GetDataCount() >= 4 && dm2.GetDataCount() >= 4));
                     Assert.Equal(0, dm1.ReceiveDataArray[3].SuperiorityRange);   // theta
                     Assert.Equal(3, dm2.ReceiveDataArray[3].SuperiorityRange);   // fast alpha
@@ -89,6 +94,12 @@ namespace MinDSensor5.Tests
                     int held = dm1.GetDataCount();
                     Thread.Sleep(2500);
                     Assert.Equal(held, dm1.GetDataCount());
+                    Assert.True(Receive.GetInstance().Start());
+                    Assert.True(WaitFor(() => dm1.GetDataCount() >= held + 2));
+
+                    Receive.GetInstance().Stop(false);         // reset, then start again
+                    Thread.Sleep(2500);
+                    held = dm1.GetDataCount();
                     Assert.True(Receive.GetInstance().Start());
                     Assert.True(WaitFor(() => dm1.GetDataCount() >= held + 2));
                 }

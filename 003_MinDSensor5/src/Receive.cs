@@ -57,10 +57,17 @@ namespace MinDSensor5
                 }
                 return true;
             }
-            // 一時停止中：メインループが再開する
+            // 一時停止中はメインループが再開する。リセット後は新しいスレッドでもう一度始める
             foreach (_SerialPortManager manager in _managers)
             {
-                manager.Start();
+                if (manager.ComStatus == ComStatus.Pause)
+                {
+                    manager.Start();
+                }
+                else
+                {
+                    StartThread(manager);
+                }
             }
             return true;
         }
@@ -84,16 +91,24 @@ namespace MinDSensor5
         }
 
         /// <summary>
-        /// 停止。exitがtrueなら終了、falseならセンサーをリセットする。どちらもメインループを
-        /// 抜けるとポートが閉じられるので、次のStartで作り直す。
+        /// 停止。exitがtrueなら終了（ポートを閉じ、次のStartで作り直す）、falseならセンサーを
+        /// リセットする（ポートは開いたままで、次のStartで再開する）。
         /// </summary>
         public void Stop(bool exit)
         {
             foreach (_SerialPortManager manager in _managers)
             {
+                // リセット後でメインループが動いていなければ、ここでポートを閉じる
+                if (exit && manager.ComStatus == ComStatus.None)
+                {
+                    manager.Close();
+                }
                 manager.ComStatus = exit ? ComStatus.Exit : ComStatus.Reset;
             }
-            _managers = new List<_SerialPortManager>();
+            if (exit)
+            {
+                _managers = new List<_SerialPortManager>();
+            }
         }
     }
 }

@@ -258,14 +258,16 @@ namespace MinDSensor5
                 SendData("S");
                 SendData("R");
             }
-            catch
+            catch (Exception ex)
             {
+                Console.WriteLine("Unexpected exception {0}", ex.Message);
             }
             finally
             {
-                // On any exit, normal or by exception, the sensor is sent "S" and "R", the port is
-                // closed and the field is cleared, so this instance cannot be reused.
-                if (_serialPort != null)
+                // On exit, normal or by exception, the sensor is sent "S" and "R", the port is
+                // closed and the field is cleared, so this instance cannot be reused. A reset
+                // (back to None) keeps the port open for the next Start.
+                if (_serialPort != null && _comStatus != ComStatus.None)
                 {
                     SendData("S");
                     SendData("R");
@@ -332,9 +334,12 @@ namespace MinDSensor5
                 // Only channel 1 sets the shared deadline, one second from the start of receiving.
                 _nextTime = DateTime.Now.AddSeconds(1);
             }
-            // Moves ReRun back to Run so the loop below keeps reading; the setter leaves Exit
-            // unchanged.
-            this.ComStatus = ComStatus.Run;
+            // Moves ReRun back to Run so the loop below keeps reading; a Pause or Reset that came
+            // while the colons were awaited stays, and the setter leaves Exit unchanged.
+            if (_comStatus == ComStatus.ReRun)
+            {
+                this.ComStatus = ComStatus.Run;
+            }
 
             while (true)
             {
