@@ -17,6 +17,19 @@ namespace MinDSensor5.Tests
             Assert.Equal(int.Parse(ConfigurationManager.AppSettings["RenzokuDivTime"]), fresh.RenzokuDivTime);
             Assert.Equal((fresh.BeforeTime + fresh.DuringTime + fresh.AfterTime) / 60, fresh.TotalTime);
             Assert.Equal(60, fresh.BeforeTime); // App.config ships 1 minute; the default in code is 5
+            Assert.Equal(15, fresh.EQ[10]);     // EqSetting.Defset's equalizer: 10 Hz x1.5
+        }
+
+        [Fact]
+        public void BandSharesCountOnlyTheSecondsOfTheirRange()
+        {
+            Helpers.Reset(channels: 1);
+            DataManager dm = DataManager.GetInstance(1);
+            Assert.Equal(0f, dm.GetValue(0, 0));                       // nothing received yet
+            for (int i = 0; i < 10; i++) dm.Add(Helpers.Sine(i < 5 ? 5 : 18));
+            Assert.Equal(0f, dm.GetValue(12, 20, 0));                  // a range not reached yet
+            Assert.Equal(100f, dm.GetValue(0, 4, 10, 0));              // seconds 0..4, not up to the live position
+            Assert.Equal(5f / 9f, dm.RangeFFTRatio(0, 100, 100)[0]);   // 5 theta of the 9 seconds counted
         }
 
         [Fact]
@@ -83,6 +96,13 @@ namespace MinDSensor5.Tests
             Assert.Equal(20.0.ToString("0.0"), mid.LblAspectBefore.Text);
             Assert.Equal(0.0.ToString("0.0"), beta.LblSameFreqBefore.Text);
             Assert.Equal(0.0.ToString("0.0"), mid.LblSameFreqDuring.Text);
+
+            // 14 s more alike: before holds 18 of 20 in the band, 16 of 20 in phase, second 19 included.
+            for (int i = 0; i < 14; i++) { dm1.Add(Helpers.Sine(10)); dm2.Add(Helpers.Sine(10)); }
+            dm1.NowIndex = dm2.NowIndex = 21;
+            form.UpdateData();
+            Assert.Equal(90.0.ToString("0.0"), mid.LblSameFreqBefore.Text);
+            Assert.Equal(80.0.ToString("0.0"), mid.LblAspectBefore.Text);
         }
 
         [Fact]

@@ -31,7 +31,7 @@ namespace MinDSensor5.Tests
             DataManager dm1 = DataManager.GetInstance(1);
             DataManager dm2 = DataManager.GetInstance(2);
             dm1.ReceiveDataArray[1].KeyChar = "k";
-            dm2.ReceiveDataArray[1].KeyChar = "k";
+            dm2.ReceiveDataArray[1].KeyChar = "あ";
             double[] ch1 = dm1.ReceiveDataArray[2].DataArray.ToArray();
             double[] ch2 = dm2.ReceiveDataArray[0].DataArray.ToArray();
             string path = Path.GetTempFileName();
@@ -59,13 +59,23 @@ namespace MinDSensor5.Tests
                 Assert.Equal(3, dm2.GetDataCount());
                 Assert.Equal(ch1, dm1.ReceiveDataArray[2].DataArray.ToArray());
                 Assert.Equal(ch2, dm2.ReceiveDataArray[0].DataArray.ToArray());
-                Assert.Equal("k", dm2.ReceiveDataArray[1].KeyChar);
+                Assert.Equal("あ", dm2.ReceiveDataArray[1].KeyChar);
                 Assert.Equal("", dm1.ReceiveDataArray[2].KeyChar);
                 Assert.Equal(2, dm1.ReceiveDataArray[2].RECV_TIME);
 
                 File.AppendAllText(path, "1,org,3,,1.5,x,2\r\n");
                 ApplicationException ex = Assert.Throws<ApplicationException>(() => dm1.CsvDataSet(path, 1));
                 Assert.Equal("読み込んだデータファイルの原波形データに、数値に変換できないレコードが存在しています。", ex.Message);
+
+                // Continuous mode: channel 1 holds its segment, channel 2 a second less.
+                sm = Helpers.Reset();
+                sm.SerialFlag = 1;
+                sm.RenzokuDivTime = 1;
+                Fill(60);
+                dm2.ReceiveRemove(59, 60);
+                File.Delete(path);
+                dm1.Save(path, "");
+                Assert.Equal(1 + 2 * 59, File.ReadAllLines(path).Length);
             }
             finally
             {
@@ -125,6 +135,9 @@ namespace MinDSensor5.Tests
             Assert.Equal(txt("CMTJ0_1") + "\r\n" + txt("CMTJ2_6"), comment(0, 0, 10, 40, 5, 50, 29));
             Assert.Equal(txt("CMTJ1_3") + "\r\n" + txt("CMTJ2_8"), comment(0, 0, 30, 30, 10, 4, 30));
             Assert.Equal(txt("CMTJ2_11"), comment(0, 24, 10, 10, 0, 0, 0));
+            using (File.Open(Path.Combine(Common.GetAppPath(), "TXT", "CMTJ2_11.txt"), FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+            }                                                        // the texts read are closed
         }
     }
 }

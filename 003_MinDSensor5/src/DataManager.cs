@@ -116,17 +116,13 @@ namespace MinDSensor5 {
             List<float> resultList = new List<float>();
             UnitData data = null;
             int totalCount = 0;
-            // The divisor is fixed here, before end is clamped to the list count, so when endIndex
-            // exceeds the data the shares are divided by the requested span, not the counted one.
-            totalCount = end - st;
             for (int i = 0; i < total.Length; i++) {
                 total[i] = 0;
             }
             if (startIndex > this._receiveDataArray.Count - 1) {
                 return null;
             }
-            // A null result here makes the GetValue overloads that index the list throw a
-            // NullReferenceException.
+            // The GetValue overloads take a null result as 0.
             if (nowIndex < startIndex) {
                 return null;
             }
@@ -136,7 +132,9 @@ namespace MinDSensor5 {
             if (nowIndex < endIndex) {
                 end = nowIndex;
             }
-            // The end index is exclusive, so the last in-range element is not counted.
+            // The divisor is the span counted, after end is clamped to the data and the live
+            // position. The end index is exclusive, so the last in-range element is not counted.
+            totalCount = end - st;
             for (int i = st; i < end; i++) {
                 data = this._receiveDataArray[i];
                 total[data.SuperiorityRange]++;
@@ -291,8 +289,9 @@ namespace MinDSensor5 {
             if (st > this._receiveDataArray.Count - 1) {
                 return max;
             }
-            if (end2 > this._receiveDataArray.Count - 1) {
-                end2 = this._receiveDataArray.Count - 1;
+            // The end is exclusive, so it is clamped to the count and the newest second is read.
+            if (end2 > this._receiveDataArray.Count) {
+                end2 = this._receiveDataArray.Count;
             }
             int nowValue = 0;
             for (int i = st; i < end2; i++) {
@@ -319,8 +318,8 @@ namespace MinDSensor5 {
             if (st > this._receiveDataArray.Count - 1) {
                 return average;
             }
-            if (end2 > this._receiveDataArray.Count - 1) {
-                end2 = this._receiveDataArray.Count - 1;
+            if (end2 > this._receiveDataArray.Count) {
+                end2 = this._receiveDataArray.Count;
             }
             if (nowIndex <= end2) {
                 end2 = nowIndex;
@@ -348,6 +347,10 @@ namespace MinDSensor5 {
         public float GetValue(int nowIndex, int type) {
             float res = 0f;
             List<float> list = this.RangeFFTRatio(0, nowIndex, nowIndex);
+            // No data in the range yet.
+            if (list == null) {
+                return 0f;
+            }
             switch (type) {
                 case 0:
                     //theta
@@ -383,8 +386,8 @@ namespace MinDSensor5 {
             int judgeStart = start;
             int judgeEnd = end;
 
-            // The window is widened up to nowIndex rather than clipped to it.
-            if (end < nowIndex) {
+            // The window is clipped to nowIndex, the newest second received.
+            if (nowIndex < end) {
                 judgeEnd = nowIndex;
             }
             if (judgeStart >= nowIndex) {
@@ -438,6 +441,10 @@ namespace MinDSensor5 {
         public float GetValue(int start, int end, int type) {
             float res = 0f;
             List<float> list = this.RangeFFTRatio(start, end, end);
+            // No data in the range yet.
+            if (list == null) {
+                return 0f;
+            }
             switch (type) {
                 case 0:
                     //theta
@@ -648,6 +655,9 @@ namespace MinDSensor5 {
                         } else {
                             datacnt = dataManager.GetDataCount();
                         }
+                    } else if (datacnt > dataManagerCh2.GetDataCount() && sm.ChannelCount != 1) {
+                        // Channel 1 holds a full segment, channel 2 not yet.
+                        datacnt = dataManagerCh2.GetDataCount();
                     }
                 } else if (dataManager.GetDataCount() > dataManagerCh2.GetDataCount() && sm.ChannelCount != 1) {
                     datacnt = dataManagerCh2.GetDataCount();
@@ -664,7 +674,7 @@ namespace MinDSensor5 {
                 savedata += "," + 0;
                 savedata += "," + "\"" + "\"";
                 savedata += "," + "\"" + "\"";
-                savedata += "," + "\"" + comment + "\"";
+                savedata += "," + "\"" + comment.Replace("\"", "\"\"") + "\"";
                 savedata += "," + sm.AbortFlag;
                 savedata += "," + sm.SerialFlag + "\r\n";
                 sbData.Append(savedata);
@@ -712,6 +722,9 @@ namespace MinDSensor5 {
                         } else {
                             datacnt = dataManager.GetDataCount();
                         }
+                    } else if (datacnt > dataManagerCh2.GetDataCount() && sm.ChannelCount != 1) {
+                        // Channel 1 holds a full segment, channel 2 not yet.
+                        datacnt = dataManagerCh2.GetDataCount();
                     }
                 } else if (dataManager.GetDataCount() > dataManagerCh2.GetDataCount() && sm.ChannelCount != 1) {
                     datacnt = dataManagerCh2.GetDataCount();

@@ -191,7 +191,8 @@ namespace MinDSensor5
             }
 
             int ind_start = start;
-            int ind_end = end;
+            // The period's end is inclusive; ind_end is the exclusive bound of the loop.
+            int ind_end = end + 1;
             // The divisor is the full requested period length, even when the sum is clipped to
             // what has been measured so far. For example, period 0–9 with nowIndex 5 sums indices
             // 0–4, and a sum of 3 shows 3 / 10 × 100 = 30.0.
@@ -214,7 +215,7 @@ namespace MinDSensor5
 
             // The end is clipped to the samples measured so far, so the loop stays inside
             // CorRateArray.
-            if (nowIndex < end)
+            if (nowIndex < ind_end)
                 ind_end = nowIndex;
 
             for (int i = ind_start; i < ind_end; i++)
