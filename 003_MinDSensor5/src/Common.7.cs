@@ -36,12 +36,17 @@ namespace MinDSensor5
             parser.SetDelimiters(",");
 
             //header reed
-            for(int i = 0; i <= lineno; i++)
+            try
             {
-                arrayheader = parser.ReadFields();
+                for(int i = 0; i <= lineno; i++)
+                {
+                    arrayheader = parser.ReadFields();
+                }
             }
-
-            parser.Close();
+            finally
+            {
+                parser.Close();
+            }
 
             return arrayheader;
         }
@@ -50,9 +55,9 @@ namespace MinDSensor5
         public static List<List<string>> Csv_Read(string FilenamePath)
         {
             List<List<string>> cells = new List<List<string>>();
-            // Reads with File.ReadAllLines default encoding, not Shift_JIS, and splits on every
-            // comma, so quoted fields containing commas are broken apart.
-            foreach (string line in System.IO.File.ReadAllLines(FilenamePath))
+            // Reads as Shift_JIS, the encoding Csv_Write writes, and splits on every comma, so
+            // quoted fields containing commas are broken apart.
+            foreach (string line in System.IO.File.ReadAllLines(FilenamePath, Encoding.GetEncoding("Shift_JIS")))
             {
                 string[] arData = line.Split(',');
                 List<string> row = new List<string>();
@@ -98,8 +103,10 @@ namespace MinDSensor5
             {
 
                 Encoding enc = Encoding.GetEncoding("Shift_JIS");
-                StreamReader reader = new StreamReader(filePath, enc);
-                str = reader.ReadToEnd();
+                using (StreamReader reader = new StreamReader(filePath, enc))
+                {
+                    str = reader.ReadToEnd();
+                }
 
                 return str;
                 
