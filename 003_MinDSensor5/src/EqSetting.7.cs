@@ -15,9 +15,7 @@ namespace MinDSensor5
         {
             Equipflag =0;
 
-            // Equipflag was just set to 0, so Defset always returns here and the assignments below
-            // never run.
-            if(Equipflag == 0)
+            if(Equipflag != 0)
             {
                 return;
             }
