@@ -304,6 +304,17 @@ namespace MinDSensor5
             if (disposing && (components != null)) {
                 components.Dispose();
             }
+            if (disposing) {
+                // The pens, and the fonts that Load made, belong to this form.
+                foreach (Pen pen in new Pen[] { pen_w1, pen_w2, pen_w3, pen_w5, pen_RB0, pen_RG0, pen_G0, pen_GB0, pen_B0 }) {
+                    pen.Dispose();
+                }
+                foreach (Font font in new Font[] { m_font16, m_font12, m_font10, m_font8 }) {
+                    if (font != null) {
+                        font.Dispose();
+                    }
+                }
+            }
             base.Dispose(disposing);
         }
 
@@ -826,9 +837,9 @@ namespace MinDSensor5
             // last write time. Any other mode uses the current clock.
             if (SetManager.ModeFlag == 2) {
                 try {
-                    tmS = string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Hour.ToString()) + ":" +
-                    string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Minute.ToString()) + ":" +
-                    string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Second.ToString());
+                    tmS = string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Hour) + ":" +
+                    string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Minute) + ":" +
+                    string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Second);
                     F1infoDate = System.IO.File.GetLastWriteTime(OpenFilename[0]).Date.ToShortDateString();
                     // csvTblReadRet[8] goes into the comment box. A read failure, or a header with
                     // fewer than nine fields, lands in the catch, which blanks both date and time.
@@ -848,7 +859,7 @@ namespace MinDSensor5
                 PrintLeft(m_font10, m_brush1, 5300 / PrnX, 10000 / PrnX, cpage + (8100 + DefY) / PrnY, cpage + (8500 + DefY) / PrnY, "(再生ファイルコメント)", e);
             } else {
                 F1infoDate = System.DateTime.Now.ToShortDateString();
-                tmS = string.Format("{0,2:00}:{1,2:X2}:{2,2:X2}", System.DateTime.Now.Hour.ToString(), System.DateTime.Now.Minute.ToString(), System.DateTime.Now.Second.ToString());
+                tmS = string.Format("{0:00}:{1:00}:{2:00}", System.DateTime.Now.Hour, System.DateTime.Now.Minute, System.DateTime.Now.Second);
                 F1infoTime = tmS;
                 e.Graphics.DrawString("測定日 " + F1infoDate, m_font12, m_brush1, 8770 / PrnX, 1200 / PrnY, new StringFormat());
                 e.Graphics.DrawString("時刻 " + F1infoTime, m_font12, m_brush1, 9000 / PrnX, 1500 / PrnY, new StringFormat());
@@ -908,9 +919,9 @@ namespace MinDSensor5
             string tm;
             if (SetManager.ModeFlag == 2) {
                 try {
-                    tm = string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Hour.ToString()) + ":" +
-                            string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Minute.ToString()) + ":" +
-                            string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Second.ToString());
+                    tm = string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Hour) + ":" +
+                            string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Minute) + ":" +
+                            string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Second);
                     F1infoDate = System.IO.File.GetLastWriteTime(OpenFilename[0]).Date.ToShortDateString();
                 } catch {
                     tm = "";
@@ -922,9 +933,9 @@ namespace MinDSensor5
                 e.Graphics.DrawString("時刻 " + F1infoTime, m_font12, m_brush1, 9000 / PrnX, 1500 / PrnY, new StringFormat());
             } else {
                 F1infoDate = System.DateTime.Now.ToShortDateString();
-                tm = string.Format("{0:00}", System.DateTime.Now.Hour.ToString()) + ":" +
-                            string.Format("{0:00}", System.DateTime.Now.Minute.ToString()) + ":" +
-                            string.Format("{0:00}", System.DateTime.Now.Second.ToString());
+                tm = string.Format("{0:00}", System.DateTime.Now.Hour) + ":" +
+                            string.Format("{0:00}", System.DateTime.Now.Minute) + ":" +
+                            string.Format("{0:00}", System.DateTime.Now.Second);
                 F1infoTime = tm;
                 e.Graphics.DrawString("測定日 " + F1infoDate, m_font12, m_brush1, 8770 / PrnX, 1200 / PrnY, new StringFormat());
                 e.Graphics.DrawString("時刻 " + F1infoTime, m_font12, m_brush1, 9000 / PrnX, 1500 / PrnY, new StringFormat());
@@ -1139,9 +1150,10 @@ namespace MinDSensor5
         private int GetStartIndex(int index) {
             int bufindex = index;
             int st = 0;
-            // Gives index - 61 above 60 and 0 otherwise: index 100 gives 39, and index 60 gives 0.
-            if (bufindex > 60) {
-                st = bufindex - 60 - 1;
+            // The first second GetDispData returns: index - 59 from 60 on and 0 below: index 100
+            // gives 41, and index 60 gives 1.
+            if (bufindex >= 60) {
+                st = bufindex - 60 + 1;
             }
             return st;
         }
@@ -1238,9 +1250,9 @@ namespace MinDSensor5
 
             if (SetManager.ModeFlag == 2) {
                 try {
-                    tmS = string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Hour.ToString()) + ":" +
-                    string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Minute.ToString()) + ":" +
-                    string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Second.ToString());
+                    tmS = string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Hour) + ":" +
+                    string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Minute) + ":" +
+                    string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Second);
                     F1infoDate = System.IO.File.GetLastWriteTime(OpenFilename[0]).Date.ToShortDateString();
                 } catch {
                     tmS = "";
@@ -1252,7 +1264,7 @@ namespace MinDSensor5
                 e.Graphics.DrawString("時刻 " + F1infoTime, m_font12, m_brush1, 9000 / PrnX, 1500 / PrnY, new StringFormat());
             } else {
                 F1infoDate = System.DateTime.Now.ToShortDateString();
-                tmS = string.Format("{0,2:00}:{1,2:X2}:{2,2:X2}", System.DateTime.Now.Hour.ToString(), System.DateTime.Now.Minute.ToString(), System.DateTime.Now.Second.ToString());
+                tmS = string.Format("{0:00}:{1:00}:{2:00}", System.DateTime.Now.Hour, System.DateTime.Now.Minute, System.DateTime.Now.Second);
                 F1infoTime = tmS;
                 e.Graphics.DrawString("測定日 " + F1infoDate, m_font12, m_brush1, 8770 / PrnX, 1200 / PrnY, new StringFormat());
                 e.Graphics.DrawString("時刻 " + F1infoTime, m_font12, m_brush1, 9000 / PrnX, 1500 / PrnY, new StringFormat());
@@ -1974,9 +1986,9 @@ namespace MinDSensor5
 
             if (SetManager.ModeFlag == 2) {
                 try {
-                    tmS = string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Hour.ToString()) + ":" +
-                    string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Minute.ToString()) + ":" +
-                    string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Second.ToString());
+                    tmS = string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Hour) + ":" +
+                    string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Minute) + ":" +
+                    string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Second);
                     F1infoDate = System.IO.File.GetLastWriteTime(OpenFilename[0]).Date.ToShortDateString();
                 } catch {
                     tmS = "";
@@ -1988,7 +2000,7 @@ namespace MinDSensor5
                 e.Graphics.DrawString("時刻 " + F1infoTime, m_font12, m_brush1, 9000 / PrnX, 1500 / PrnY, new StringFormat());
             } else {
                 F1infoDate = System.DateTime.Now.ToShortDateString();
-                tmS = string.Format("{0,2:00}:{1,2:X2}:{2,2:X2}", System.DateTime.Now.Hour.ToString(), System.DateTime.Now.Minute.ToString(), System.DateTime.Now.Second.ToString());
+                tmS = string.Format("{0:00}:{1:00}:{2:00}", System.DateTime.Now.Hour, System.DateTime.Now.Minute, System.DateTime.Now.Second);
                 F1infoTime = tmS;
                 e.Graphics.DrawString("測定日 " + F1infoDate, m_font12, m_brush1, 8770 / PrnX, 1200 / PrnY, new StringFormat());
                 e.Graphics.DrawString("時刻 " + F1infoTime, m_font12, m_brush1, 9000 / PrnX, 1500 / PrnY, new StringFormat());
@@ -2193,9 +2205,9 @@ namespace MinDSensor5
             e.Graphics.DrawString("評\u3000価（コメント）", m_font16, m_brush1, 3000 / PrnX, 1320 / PrnY, new StringFormat());
             if (SetManager.ModeFlag == 2) {
                 try {
-                    tmS = string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Hour.ToString()) + ":" +
-                    string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Minute.ToString()) + ":" +
-                    string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Second.ToString());
+                    tmS = string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Hour) + ":" +
+                    string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Minute) + ":" +
+                    string.Format("{0:00}", System.IO.File.GetLastWriteTime(OpenFilename[0]).Second);
                     F1infoDate = System.IO.File.GetLastWriteTime(OpenFilename[0]).Date.ToShortDateString();
                 } catch {
                     tmS = "";
@@ -2207,7 +2219,7 @@ namespace MinDSensor5
                 e.Graphics.DrawString("時刻 " + F1infoTime, m_font12, m_brush1, 9000 / PrnX, 1500 / PrnY, new StringFormat());
             } else {
                 F1infoDate = System.DateTime.Now.ToShortDateString();
-                tmS = string.Format("{0,2:00}:{1,2:X2}:{2,2:X2}", System.DateTime.Now.Hour.ToString(), System.DateTime.Now.Minute.ToString(), System.DateTime.Now.Second.ToString());
+                tmS = string.Format("{0:00}:{1:00}:{2:00}", System.DateTime.Now.Hour, System.DateTime.Now.Minute, System.DateTime.Now.Second);
                 F1infoTime = tmS;
                 e.Graphics.DrawString("測定日 " + F1infoDate, m_font12, m_brush1, 8770 / PrnX, 1200 / PrnY, new StringFormat());
                 e.Graphics.DrawString("時刻 " + F1infoTime, m_font12, m_brush1, 9000 / PrnX, 1500 / PrnY, new StringFormat());
