@@ -177,7 +177,7 @@ namespace AlphaHidDevice
         /// <summary>
         /// Claims at most one newly attached unit into a free slot, then opens two handles on its
         /// path, the first for writing and the second for reading. It returns null when there is no
-        /// new unit or no free slot.
+        /// new unit, no free slot, or the path can't be opened.
         /// </summary>
         public ComData AllocDevice()
         {
