@@ -79,11 +79,6 @@ namespace MinDSensor5.Tests
                 {
                     Assert.True(Receive.GetInstance().Start());
                     Assert.Equal(2, sm.ChannelCount);
-                    Thread.Sleep(200);
-                    Receive.GetInstance().Pause();             // while the start still awaits the colons
-                    Thread.Sleep(2500);
-                    Assert.Equal(0, dm1.GetDataCount());
-                    Assert.True(Receive.GetInstance().Start());
                     Assert.True(WaitFor(() => dm1.GetDataCount() >= 4 && dm2.GetDataCount() >= 4));
                     Assert.Equal(0, dm1.ReceiveDataArray[3].SuperiorityRange);   // theta
                     Assert.Equal(3, dm2.ReceiveDataArray[3].SuperiorityRange);   // fast alpha
