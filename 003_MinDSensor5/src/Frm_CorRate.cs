@@ -223,12 +223,12 @@ namespace MinDSensor5
                 aspectBeta += crm.CorRateArray[i].CorAspectBeta;
                 aspectFastAlpha += crm.CorRateArray[i].CorAspectFastAlpha;
                 aspectMidAlpha += crm.CorRateArray[i].CorAspectMidAlpha;
-                aspectSlowAlpha += crm.CorRateArray[i].CorAspectSlowAlha;
+                aspectSlowAlpha += crm.CorRateArray[i].CorAspectSlowAlpha;
                 aspectTheta += crm.CorRateArray[i].CorAspectTheta;
                 sameFreqBeta += crm.CorRateArray[i].CorSameFreqBeta;
                 sameFreqFastAlpha += crm.CorRateArray[i].CorSameFreqFastAlpha;
                 sameFreqMidAlpha += crm.CorRateArray[i].CorSameFreqMidAlpha;
-                sameFreqSlowAlpha += crm.CorRateArray[i].CorSameFreqSlowAlha;
+                sameFreqSlowAlpha += crm.CorRateArray[i].CorSameFreqSlowAlpha;
                 sameFreqTheta += crm.CorRateArray[i].CorSameFreqTheta;
                 
 

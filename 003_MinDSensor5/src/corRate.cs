@@ -12,13 +12,13 @@ namespace MinDSensor5
         private int corSameFreqBeta;
         private int corSameFreqFastAlpha;
         private int corSameFreqMidAlpha;
-        private int corSameFreqSlowAlha;
+        private int corSameFreqSlowAlpha;
         private int corSameFreqTheta;
 
         private int corAspectBeta;
         private int corAspectFastAlpha;
         private int corAspectMidAlpha;
-        private int corAspectSlowAlha;
+        private int corAspectSlowAlpha;
         private int corAspectTheta;
 
         /// <summary>
@@ -27,12 +27,12 @@ namespace MinDSensor5
         public int CorSameFreqBeta { get => corSameFreqBeta; set => corSameFreqBeta = value; }
         public int CorSameFreqFastAlpha { get => corSameFreqFastAlpha; set => corSameFreqFastAlpha = value; }
         public int CorSameFreqMidAlpha { get => corSameFreqMidAlpha; set => corSameFreqMidAlpha = value; }
-        public int CorSameFreqSlowAlha { get => corSameFreqSlowAlha; set => corSameFreqSlowAlha = value; }
+        public int CorSameFreqSlowAlpha { get => corSameFreqSlowAlpha; set => corSameFreqSlowAlpha = value; }
         public int CorSameFreqTheta { get => corSameFreqTheta; set => corSameFreqTheta = value; }
         public int CorAspectBeta { get => corAspectBeta; set => corAspectBeta = value; }
         public int CorAspectFastAlpha { get => corAspectFastAlpha; set => corAspectFastAlpha = value; }
         public int CorAspectMidAlpha { get => corAspectMidAlpha; set => corAspectMidAlpha = value; }
-        public int CorAspectSlowAlha { get => corAspectSlowAlha; set => corAspectSlowAlha = value; }
+        public int CorAspectSlowAlpha { get => corAspectSlowAlpha; set => corAspectSlowAlpha = value; }
         public int CorAspectTheta { get => corAspectTheta; set => corAspectTheta = value; }
     }
 }

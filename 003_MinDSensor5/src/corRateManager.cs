@@ -38,13 +38,13 @@ namespace MinDSensor5
             corRateArray.CorSameFreqBeta = 0;
             corRateArray.CorSameFreqFastAlpha = 0;
             corRateArray.CorSameFreqMidAlpha = 0;
-            corRateArray.CorSameFreqSlowAlha = 0;
+            corRateArray.CorSameFreqSlowAlpha = 0;
             corRateArray.CorSameFreqTheta = 0;
 
             corRateArray.CorAspectBeta = 0;
             corRateArray.CorAspectFastAlpha = 0;
             corRateArray.CorAspectMidAlpha = 0;
-            corRateArray.CorAspectSlowAlha = 0;
+            corRateArray.CorAspectSlowAlpha = 0;
             corRateArray.CorAspectTheta = 0;
 
             SettingManager settingManager = SettingManager.GetInstance();
@@ -83,10 +83,10 @@ namespace MinDSensor5
                 case 1:
                     if (settingManager.Value_a1 < data1.FftRangePeak[1] && settingManager.Value_a1 < data2.FftRangePeak[1])
                     {
-                        corRateArray.CorSameFreqSlowAlha = 1;
+                        corRateArray.CorSameFreqSlowAlpha = 1;
                         if (corrValue >= 0.5)
                         {
-                            corRateArray.CorAspectSlowAlha = 1;
+                            corRateArray.CorAspectSlowAlpha = 1;
                         }
                     }
                     break;
