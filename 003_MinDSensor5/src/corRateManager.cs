@@ -34,18 +34,18 @@ namespace MinDSensor5
         {
             // At most one band gets flags per call, so summing these results over readings gives
             // per-band counts.
-            corRate corRateArray = new corRate();
-            corRateArray.CorSameFreqBeta = 0;
-            corRateArray.CorSameFreqFastAlpha = 0;
-            corRateArray.CorSameFreqMidAlpha = 0;
-            corRateArray.CorSameFreqSlowAlpha = 0;
-            corRateArray.CorSameFreqTheta = 0;
+            corRate rate = new corRate();
+            rate.CorSameFreqBeta = 0;
+            rate.CorSameFreqFastAlpha = 0;
+            rate.CorSameFreqMidAlpha = 0;
+            rate.CorSameFreqSlowAlpha = 0;
+            rate.CorSameFreqTheta = 0;
 
-            corRateArray.CorAspectBeta = 0;
-            corRateArray.CorAspectFastAlpha = 0;
-            corRateArray.CorAspectMidAlpha = 0;
-            corRateArray.CorAspectSlowAlpha = 0;
-            corRateArray.CorAspectTheta = 0;
+            rate.CorAspectBeta = 0;
+            rate.CorAspectFastAlpha = 0;
+            rate.CorAspectMidAlpha = 0;
+            rate.CorAspectSlowAlpha = 0;
+            rate.CorAspectTheta = 0;
 
             SettingManager settingManager = SettingManager.GetInstance();
             DataManager dm1 = DataManager.GetInstance(1);
@@ -61,7 +61,7 @@ namespace MinDSensor5
 
             // Both sensors must report the same dominant band, otherwise every flag stays 0, even
             // when the signals correlate strongly.
-            if (data1.SuperiorityRange != data2.SuperiorityRange) return corRateArray;
+            if (data1.SuperiorityRange != data2.SuperiorityRange) return rate;
 
             // Band values outside 0 to 4 match no case and return all zeros.
             switch (data1.SuperiorityRange)
@@ -71,57 +71,57 @@ namespace MinDSensor5
                     // not count. The peak index matches the band number.
                     if (settingManager.Value_theta < data1.FftRangePeak[0] && settingManager.Value_theta < data2.FftRangePeak[0])
                     {
-                        corRateArray.CorSameFreqTheta = 1;
+                        rate.CorSameFreqTheta = 1;
                         // The in-phase flag is only set inside the shared-band check, and 0.5
                         // itself counts as in phase.
                         if (corrValue >= 0.5)
                         {
-                            corRateArray.CorAspectTheta = 1;
+                            rate.CorAspectTheta = 1;
                         }
                     }
                     break;
                 case 1:
                     if (settingManager.Value_a1 < data1.FftRangePeak[1] && settingManager.Value_a1 < data2.FftRangePeak[1])
                     {
-                        corRateArray.CorSameFreqSlowAlpha = 1;
+                        rate.CorSameFreqSlowAlpha = 1;
                         if (corrValue >= 0.5)
                         {
-                            corRateArray.CorAspectSlowAlpha = 1;
+                            rate.CorAspectSlowAlpha = 1;
                         }
                     }
                     break;
                 case 2:
                     if (settingManager.Value_a2 < data1.FftRangePeak[2] && settingManager.Value_a2 < data2.FftRangePeak[2])
                     {
-                        corRateArray.CorSameFreqMidAlpha = 1;
+                        rate.CorSameFreqMidAlpha = 1;
                         if (corrValue >= 0.5)
                         {
-                            corRateArray.CorAspectMidAlpha = 1;
+                            rate.CorAspectMidAlpha = 1;
                         }
                     }
                     break;
                 case 3:
                     if (settingManager.Value_a3 < data1.FftRangePeak[3] && settingManager.Value_a3 < data2.FftRangePeak[3])
                     {
-                        corRateArray.CorSameFreqFastAlpha = 1;
+                        rate.CorSameFreqFastAlpha = 1;
                         if (corrValue >= 0.5)
                         {
-                            corRateArray.CorAspectFastAlpha = 1;
+                            rate.CorAspectFastAlpha = 1;
                         }
                     }
                     break;
                 case 4:
                     if (settingManager.Value_beta < data1.FftRangePeak[4] && settingManager.Value_beta < data2.FftRangePeak[4])
                     {
-                        corRateArray.CorSameFreqBeta = 1;
+                        rate.CorSameFreqBeta = 1;
                         if (corrValue >= 0.5)
                         {
-                            corRateArray.CorAspectBeta = 1;
+                            rate.CorAspectBeta = 1;
                         }
                     }
                     break;
             }
-            return corRateArray;
+            return rate;
         }
     }
 }
