@@ -31,17 +31,17 @@ namespace MinDSensor5 {
             set { _autoSavePath = value; }
         }
         public static DataManager GetInstance() {
-            return GetInstance(1);
+            return GetInstance(Channel.Ch1);
         }
         public static DataManager GetInstance(int channel) {
             switch (channel) {
-                case 1:
+                case Channel.Ch1:
                     if (_instance == null) {
                         _instance = new DataManager();
                         _instance._isChannel2 = false;
                     }
                     return _instance;
-                case 2:
+                case Channel.Ch2:
                     if (_instance_ch2 == null) {
                         _instance_ch2 = new DataManager();
                         _instance_ch2._isChannel2 = true;
@@ -542,7 +542,7 @@ namespace MinDSensor5 {
             DataManager dmCh2 = DataManager.GetInstance(ch + 1);
             int nowIndex = dmCh2.NowIndex;
             if (ch == 1) {
-                DataManager dm = DataManager.GetInstance(1);
+                DataManager dm = DataManager.GetInstance(Channel.Ch1);
                 nowIndex = dm.NowIndex;
             }
             switch (phase) {
@@ -591,7 +591,7 @@ namespace MinDSensor5 {
             DataManager dmCh2 = DataManager.GetInstance(ch + 1);
             int nowIndex = dmCh2.NowIndex;
             if (ch == 1) {
-                DataManager dm = DataManager.GetInstance(1);
+                DataManager dm = DataManager.GetInstance(Channel.Ch1);
                 nowIndex = dm.NowIndex;
             }
             switch (phase) {
@@ -637,8 +637,8 @@ namespace MinDSensor5 {
         public void Save(string fileName, string comment) {
             string savedata;
             StringBuilder sbData = new StringBuilder();
-            DataManager dataManager = DataManager.GetInstance(1);
-            DataManager dataManagerCh2 = DataManager.GetInstance(2);
+            DataManager dataManager = DataManager.GetInstance(Channel.Ch1);
+            DataManager dataManagerCh2 = DataManager.GetInstance(Channel.Ch2);
 
             SettingManager sm = SettingManager.GetInstance();
 
@@ -707,8 +707,8 @@ namespace MinDSensor5 {
 
         public void Save_fft(string fileName) {
             StringBuilder sbData = new StringBuilder();
-            DataManager dataManager = DataManager.GetInstance(1);
-            DataManager dataManagerCh2 = DataManager.GetInstance(2);
+            DataManager dataManager = DataManager.GetInstance(Channel.Ch1);
+            DataManager dataManagerCh2 = DataManager.GetInstance(Channel.Ch2);
             SettingManager sm = SettingManager.GetInstance();
             int datacnt = 0;
             try {

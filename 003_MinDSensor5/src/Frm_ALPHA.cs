@@ -65,7 +65,7 @@ namespace MinDSensor5
         /// </summary>
         public int PanelRightLocationIndex()
         {
-            return DataManager.GetInstance(1).NowIndex;
+            return DataManager.GetInstance(Channel.Ch1).NowIndex;
         }
 
         private void Frm_ALPHA_FormClosing(object sender, FormClosingEventArgs e)

@@ -55,13 +55,13 @@ namespace MinDSensor5
         {
             DataManager dm = null;
             // Any channel number other than 1 reads channel 2's data.
-            if (channelNumber == 1)
+            if (channelNumber == Channel.Ch1)
             {
-                dm = DataManager.GetInstance(1);
+                dm = DataManager.GetInstance(Channel.Ch1);
             }
             else
             {
-                dm = DataManager.GetInstance(2);
+                dm = DataManager.GetInstance(Channel.Ch2);
             }
 
            
@@ -116,13 +116,13 @@ namespace MinDSensor5
         {
 
             DataManager dm = null;
-            if (channelNumber == 1)
+            if (channelNumber == Channel.Ch1)
             {
-                dm = DataManager.GetInstance(1);
+                dm = DataManager.GetInstance(Channel.Ch1);
             }
             else
             {
-                dm = DataManager.GetInstance(2);
+                dm = DataManager.GetInstance(Channel.Ch2);
             }
 
 

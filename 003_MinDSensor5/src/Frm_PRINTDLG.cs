@@ -115,9 +115,9 @@ namespace MinDSensor5
         /// CH1 and CH2 are taken for channels 1 and 2; dataManager uses GetInstance() with no
         /// channel.
         /// </summary>
-        private DataManager CH1 = MinDSensor5.DataManager.GetInstance(1);
+        private DataManager CH1 = MinDSensor5.DataManager.GetInstance(Channel.Ch1);
 
-        private DataManager CH2 = MinDSensor5.DataManager.GetInstance(2);
+        private DataManager CH2 = MinDSensor5.DataManager.GetInstance(Channel.Ch2);
 
         /// <summary>
         /// チャンネル
@@ -528,7 +528,7 @@ namespace MinDSensor5
             int Yperiod = Math.Abs(SetManager.Alpha_v_mem_min) + SetManager.Alpha_v_mem_max;
             int kr2 = (GXP / Yperiod);
             int GYM = 0;
-            if (channelNumber == 1) {
+            if (channelNumber == Channel.Ch1) {
                 GYM = 150;
             } else {
                 GYM = 530;
@@ -570,7 +570,7 @@ namespace MinDSensor5
             int kr2 = (GXP / Yperiod);
             int GYM = 0;
 
-            if (channelNumber == 1) {
+            if (channelNumber == Channel.Ch1) {
                 GYM = 320;
             } else {
                 GYM = 700;
@@ -692,7 +692,7 @@ namespace MinDSensor5
         /// <param name="nowIndex">今の index.</param>
         private void DrawRawOneSec(ref Graphics gra, ref Point pt, int nowIndex, int channelNumber) {
             UnitData dat = null;
-            if (channelNumber == 1) {
+            if (channelNumber == Channel.Ch1) {
                 dat = CH1.ReceiveDataArray[nowIndex];
             } else {
                 dat = CH2.ReceiveDataArray[nowIndex];
@@ -963,7 +963,7 @@ namespace MinDSensor5
             int yh = 460 - tbm2;
             int wkh = 700 - xw - 40;
             int wky = wkh / 23;
-            if (channelNumber == 1) {
+            if (channelNumber == Channel.Ch1) {
                 YYM = 130;
                 threeGraph.DrawString("チャンネル１", m_font12, m_brush1, 50, YYM);
             } else {
@@ -1019,7 +1019,7 @@ namespace MinDSensor5
             int wkz = (zero_point.Y - 125) / 60;
 
             int YYM = 0;
-            if (channelNumber == 1) {
+            if (channelNumber == Channel.Ch1) {
                 YYM = 130;
             } else {
                 YYM = 650;
@@ -1122,7 +1122,7 @@ namespace MinDSensor5
 
         private List<UnitData> GetDispData(int index, int channelNumber) {
             List<UnitData> rst;
-            if (channelNumber == 1) {
+            if (channelNumber == Channel.Ch1) {
                 rst = CH1.ReceiveDataArray;
             } else {
                 rst = CH2.ReceiveDataArray;
@@ -1233,10 +1233,10 @@ namespace MinDSensor5
             List<int> aOutAve = null;
             DataManager CH1 = null;
             // This local CH1 comes from GetInstance() with no channel and hides the CH1 field
-            // taken with GetInstance(1). Every CH1 in this method means the local.
+            // taken with GetInstance(Channel.Ch1). Every CH1 in this method means the local.
             CH1 = MinDSensor5.DataManager.GetInstance();
             DataManager CH2 = null;
-            CH2 = MinDSensor5.DataManager.GetInstance(2);
+            CH2 = MinDSensor5.DataManager.GetInstance(Channel.Ch2);
             int NEIndex = CH1.NowIndex;
 
             int DataCount = CH1.GetDataCount();
@@ -2232,8 +2232,8 @@ namespace MinDSensor5
                 // The channel 2 column is shifted 350 units, added after the twip conversion.
                 gx = 350;
             }
-            DataManager CH11 = MinDSensor5.DataManager.GetInstance(1);
-            DataManager CH21 = MinDSensor5.DataManager.GetInstance(2);
+            DataManager CH11 = MinDSensor5.DataManager.GetInstance(Channel.Ch1);
+            DataManager CH21 = MinDSensor5.DataManager.GetInstance(Channel.Ch2);
 
             // Channel 1's NowIndex decides which phases get a comment, for both channels.
             int nowIndex = CH11.NowIndex;

@@ -56,7 +56,7 @@ namespace MinDSensor5
         /// </summary>
         private void DrawPhase(Bitmap bmp, string title, int start, int end)
         {
-            int nowIndex = DataManager.GetInstance(1).NowIndex;
+            int nowIndex = DataManager.GetInstance(Channel.Ch1).NowIndex;
             DataManager dm = DataManager.GetInstance(_channelNumber);
             Color[] colors = { SettingManager.BLUE, SettingManager.LIGHT_BLUE, SettingManager.GREEN, SettingManager.YELLOW, SettingManager.PINK };
             using (Graphics g = Graphics.FromImage(bmp))

@@ -48,8 +48,8 @@ namespace MinDSensor5
             rate.CorAspectTheta = 0;
 
             SettingManager settingManager = SettingManager.GetInstance();
-            DataManager dm1 = DataManager.GetInstance(1);
-            DataManager dm2 = DataManager.GetInstance(2);
+            DataManager dm1 = DataManager.GetInstance(Channel.Ch1);
+            DataManager dm2 = DataManager.GetInstance(Channel.Ch2);
 
             UnitData data1 = null;
             UnitData data2 = null;
