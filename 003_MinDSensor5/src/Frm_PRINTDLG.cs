@@ -721,10 +721,10 @@ namespace MinDSensor5
         /// <param name="nowIndex">区切り単位</param>
         /// <param name="defIndex">区切りインデクス</param>
         /// <param name="selectX"></param>
-        private Point GetRawWritePoint(int nowIndex, int defIndex, ref float selectX, int channelNumer) {
+        private Point GetRawWritePoint(int nowIndex, int defIndex, ref float selectX, int channelNumber) {
             Point rawpt;
             UnitData dat = null;
-            if (channelNumer == 1) {
+            if (channelNumber == Channel.Ch1) {
                 dat = CH1.ReceiveDataArray[nowIndex];
             } else {
                 dat = CH2.ReceiveDataArray[nowIndex];
@@ -736,7 +736,7 @@ namespace MinDSensor5
             float ppx = (float)(((float)FrmMain.GetOneSecMemWidth() / dat.DataCount));
             int height = 150;
             int ypt = 0;
-            if (channelNumer == 1) {
+            if (channelNumber == Channel.Ch1) {
                 // The zero line is 75 + 20 + 130 = 225 for channel 1 and 605 for channel 2,
                 // matching zero_ch1 and zero_ch2. Yperiod is scaled to fill the 150-unit box.
                 // Example: min -50, max 50 and a sample of 20 give 225 - 30 = 195.
@@ -1033,8 +1033,8 @@ namespace MinDSensor5
 
             Point zpt;
             string tmStr = "";
-            int currenStart = 0;
-            currenStart = GetStartIndex(index);
+            int currentStart = 0;
+            currentStart = GetStartIndex(index);
             // The oldest second (i = 0) starts at the back: shifted right by wkx and up by wkz for
             // each line after it. Each later line steps toward the front. Drawing oldest first
             // lets newer slices paint over older ones. With 60 lines and wkx = 280 / 60 = 4, the
@@ -1061,7 +1061,7 @@ namespace MinDSensor5
                 p.Dispose();
 
                 //タイトルの描画
-                cnt = (currenStart + i + 1);
+                cnt = (currentStart + i + 1);
                 // A time label is drawn every 10 seconds. cnt 70 prints 01:10 beside the slice's
                 // last point, on the baseline at its right end.
                 if (cnt % 10 == 0) {
@@ -1081,7 +1081,7 @@ namespace MinDSensor5
         /// <returns>アルファ波ポイントのＬＩＳＴ</returns>
         private List<Point> UnitDraw3DPoint(UnitData data, Point zero_point) {
             int tbm2 = SetManager.Base_font.Height * 2;
-            List<Point> null_test = null;
+            List<Point> points = null;
             List<int> bfft = null;
             int xw = 280;
             int yh = 460 - tbm2;
@@ -1091,8 +1091,8 @@ namespace MinDSensor5
             // bin scaled so that 80 μV reaches yh above the origin, then drops back to the
             // baseline at the last x so FillPolygon closes along the axis. Example: yh 400 and a
             // bin of 20 put the point 100 units above the origin.
-            null_test = new List<Point>();
-            null_test.Add(zero_point);
+            points = new List<Point>();
+            points.Add(zero_point);
             bfft = data.RstFftData;
 
             int xx = zero_point.X;
@@ -1101,17 +1101,17 @@ namespace MinDSensor5
                 yy = zero_point.Y - (int)(yh * (bfft[j] / 80.0f));
                 xx += wky;
                 if (j == 0) {
-                    null_test.Add(new Point(zero_point.X, yy));
+                    points.Add(new Point(zero_point.X, yy));
                 } else {
-                    null_test.Add(new Point(xx, yy));
+                    points.Add(new Point(xx, yy));
                 }
 
             }
 
             // This closing point is what keeps the fill below the curve; without it the polygon
             // would close straight back to the origin.
-            null_test.Add(new Point(xx, zero_point.Y));
-            return null_test;
+            points.Add(new Point(xx, zero_point.Y));
+            return points;
         }
 
         /// <summary>
@@ -1127,7 +1127,7 @@ namespace MinDSensor5
             } else {
                 rst = CH2.ReceiveDataArray;
             }
-            List<UnitData> null_test;
+            List<UnitData> dispData;
             int bufindex = index;
             int st = 0;
             // Returns at most the last 60 seconds, up to and including index. Index 100 returns
@@ -1135,11 +1135,11 @@ namespace MinDSensor5
             // the list's Count, or GetRange throws.
             if (bufindex >= 60) {
                 st = bufindex - 60 + 1;
-                null_test = rst.GetRange(st, 60);
+                dispData = rst.GetRange(st, 60);
             } else {
-                null_test = rst.GetRange(0, index + 1);
+                dispData = rst.GetRange(0, index + 1);
             }
-            return null_test;
+            return dispData;
         }
 
         /// <summary>
@@ -1210,15 +1210,15 @@ namespace MinDSensor5
         #region 評価１
 
         private void PrintResult1(PrintPageEventArgs e) {
-            float fretu = 0;
+            float theta = 0;
             int i;
             int j1;
             int j2;
             int j3;
-            float c1;
-            float c2;
-            float c3;
-            float e2;
+            float fastAlpha;
+            float beta;
+            float midAlpha;
+            float slowAlpha;
             int iMax1;
             int iAve1;
             int iMax2;
@@ -1375,11 +1375,11 @@ namespace MinDSensor5
                 PrintCenter(m_font8, m_brush1, 60, 67.5f, 45, 50, AddSpace(2, bOutAve[4].ToString()), e);
                 PrintCenter(m_font8, m_brush1, 67.5f, 75, 45, 50, AddSpace(2, bOut[4].ToString()), e);
 
-                c2 = 0;
-                c1 = 0;
-                c3 = 0;
-                e2 = 0;
-                fretu = 0;
+                beta = 0;
+                fastAlpha = 0;
+                midAlpha = 0;
+                slowAlpha = 0;
+                theta = 0;
                 // The last second read is BeforeTime - 1, clamped to NowIndex - 1 so it never
                 // passes the last received second. Example: BeforeTime 60 and NowIndex 40 give st
                 // 39.
@@ -1388,18 +1388,18 @@ namespace MinDSensor5
                     st = CH1.NowIndex - 1;
                 }
 
-                // Value indices 0 to 4 go to fretu, e2, c3, c1 and c2, which print on the θ, Slow,
-                // Mid, Fast and β rows.
-                fretu = CH1.GetValue(0, st, 0);
-                e2 = CH1.GetValue(0, st, 1);
-                c3 = CH1.GetValue(0, st, 2);
-                c1 = CH1.GetValue(0, st, 3);
-                c2 = CH1.GetValue(0, st, 4);
-                PrintRight(m_font8, m_brush1, 47.5f, 60, 45, 50, AddSpace(4, c2.ToString("0.0")), e);
-                PrintRight(m_font8, m_brush1, 47.5f, 60, 50, 55, AddSpace(4, c1.ToString("0.0")), e);
-                PrintRight(m_font8, m_brush1, 47.5f, 60, 55, 60, AddSpace(4, c3.ToString("0.0")), e);
-                PrintRight(m_font8, m_brush1, 47.5f, 60, 60, 65, AddSpace(4, e2.ToString("0.0")), e);
-                PrintRight(m_font8, m_brush1, 47.5f, 60, 65, 70, AddSpace(4, fretu.ToString("0.0")), e);
+                // Value indices 0 to 4 go to theta, slowAlpha, midAlpha, fastAlpha and beta, which
+                // print on the θ, Slow, Mid, Fast and β rows.
+                theta = CH1.GetValue(0, st, 0);
+                slowAlpha = CH1.GetValue(0, st, 1);
+                midAlpha = CH1.GetValue(0, st, 2);
+                fastAlpha = CH1.GetValue(0, st, 3);
+                beta = CH1.GetValue(0, st, 4);
+                PrintRight(m_font8, m_brush1, 47.5f, 60, 45, 50, AddSpace(4, beta.ToString("0.0")), e);
+                PrintRight(m_font8, m_brush1, 47.5f, 60, 50, 55, AddSpace(4, fastAlpha.ToString("0.0")), e);
+                PrintRight(m_font8, m_brush1, 47.5f, 60, 55, 60, AddSpace(4, midAlpha.ToString("0.0")), e);
+                PrintRight(m_font8, m_brush1, 47.5f, 60, 60, 65, AddSpace(4, slowAlpha.ToString("0.0")), e);
+                PrintRight(m_font8, m_brush1, 47.5f, 60, 65, 70, AddSpace(4, theta.ToString("0.0")), e);
             }//endif
 
             // DefY moves the following headings and values down 55 mm, onto the During table.
@@ -1454,26 +1454,26 @@ namespace MinDSensor5
                 PrintCenter(m_font8, m_brush1, 60, 67.5f, 45 + DefY, 50 + DefY, AddSpace(2, duOutAve[4].ToString()), e);
                 PrintCenter(m_font8, m_brush1, 67.5f, 75, 45 + DefY, 50 + DefY, AddSpace(2, duOut[4].ToString()), e);
 
-                c2 = 0;
-                c1 = 0;
-                c3 = 0;
-                e2 = 0;
-                fretu = 0;
+                beta = 0;
+                fastAlpha = 0;
+                midAlpha = 0;
+                slowAlpha = 0;
+                theta = 0;
                 st = (SetManager.BeforeTime + SetManager.DuringTime) - 1;
                 if (st > CH1.NowIndex - 1) {
                     st = CH1.NowIndex - 1;
                 }
 
-                fretu = CH1.GetValue(SetManager.BeforeTime, st, 0);
-                e2 = CH1.GetValue(SetManager.BeforeTime, st, 1);
-                c3 = CH1.GetValue(SetManager.BeforeTime, st, 2);
-                c1 = CH1.GetValue(SetManager.BeforeTime, st, 3);
-                c2 = CH1.GetValue(SetManager.BeforeTime, st, 4);
-                PrintRight(m_font8, m_brush1, 47.5f, 60, 45 + DefY, 50 + DefY, AddSpace(4, c2.ToString("0.0")), e);
-                PrintRight(m_font8, m_brush1, 47.5f, 60, 50 + DefY, 55 + DefY, AddSpace(4, c1.ToString("0.0")), e);
-                PrintRight(m_font8, m_brush1, 47.5f, 60, 55 + DefY, 60 + DefY, AddSpace(4, c3.ToString("0.0")), e);
-                PrintRight(m_font8, m_brush1, 47.5f, 60, 60 + DefY, 65 + DefY, AddSpace(4, e2.ToString("0.0")), e);
-                PrintRight(m_font8, m_brush1, 47.5f, 60, 65 + DefY, 70 + DefY, AddSpace(4, fretu.ToString("0.0")), e);
+                theta = CH1.GetValue(SetManager.BeforeTime, st, 0);
+                slowAlpha = CH1.GetValue(SetManager.BeforeTime, st, 1);
+                midAlpha = CH1.GetValue(SetManager.BeforeTime, st, 2);
+                fastAlpha = CH1.GetValue(SetManager.BeforeTime, st, 3);
+                beta = CH1.GetValue(SetManager.BeforeTime, st, 4);
+                PrintRight(m_font8, m_brush1, 47.5f, 60, 45 + DefY, 50 + DefY, AddSpace(4, beta.ToString("0.0")), e);
+                PrintRight(m_font8, m_brush1, 47.5f, 60, 50 + DefY, 55 + DefY, AddSpace(4, fastAlpha.ToString("0.0")), e);
+                PrintRight(m_font8, m_brush1, 47.5f, 60, 55 + DefY, 60 + DefY, AddSpace(4, midAlpha.ToString("0.0")), e);
+                PrintRight(m_font8, m_brush1, 47.5f, 60, 60 + DefY, 65 + DefY, AddSpace(4, slowAlpha.ToString("0.0")), e);
+                PrintRight(m_font8, m_brush1, 47.5f, 60, 65 + DefY, 70 + DefY, AddSpace(4, theta.ToString("0.0")), e);
             }//endif
 
             DefY = 110;
@@ -1523,11 +1523,11 @@ namespace MinDSensor5
                 PrintCenter(m_font8, m_brush1, 60, 67.5f, 45 + DefY, 50 + DefY, AddSpace(2, aOutAve[4].ToString()), e);
                 PrintCenter(m_font8, m_brush1, 67.5f, 75, 45 + DefY, 50 + DefY, AddSpace(2, aOut[4].ToString()), e);
 
-                c2 = 0;
-                c1 = 0;
-                c3 = 0;
-                e2 = 0;
-                fretu = 0;
+                beta = 0;
+                fastAlpha = 0;
+                midAlpha = 0;
+                slowAlpha = 0;
+                theta = 0;
                 // The After range runs from BeforeTime + DuringTime up to one before the end of
                 // AfterTime, clamped to the last received second.
                 j1 = SetManager.BeforeTime + SetManager.DuringTime;
@@ -1536,16 +1536,16 @@ namespace MinDSensor5
                 if (j2 > CH1.NowIndex - 1) {
                     j2 = CH1.NowIndex - 1;
                 }
-                fretu = CH1.GetValue(j1, j2, 0);
-                e2 = CH1.GetValue(j1, j2, 1);
-                c3 = CH1.GetValue(j1, j2, 2);
-                c1 = CH1.GetValue(j1, j2, 3);
-                c2 = CH1.GetValue(j1, j2, 4);
-                PrintRight(m_font8, m_brush1, 47.5f, 60, 45 + DefY, 50 + DefY, AddSpace(4, c2.ToString("0.0")), e);
-                PrintRight(m_font8, m_brush1, 47.5f, 60, 50 + DefY, 55 + DefY, AddSpace(4, c1.ToString("0.0")), e);
-                PrintRight(m_font8, m_brush1, 47.5f, 60, 55 + DefY, 60 + DefY, AddSpace(4, c3.ToString("0.0")), e);
-                PrintRight(m_font8, m_brush1, 47.5f, 60, 60 + DefY, 65 + DefY, AddSpace(4, e2.ToString("0.0")), e);
-                PrintRight(m_font8, m_brush1, 47.5f, 60, 65 + DefY, 70 + DefY, AddSpace(4, fretu.ToString("0.0")), e);
+                theta = CH1.GetValue(j1, j2, 0);
+                slowAlpha = CH1.GetValue(j1, j2, 1);
+                midAlpha = CH1.GetValue(j1, j2, 2);
+                fastAlpha = CH1.GetValue(j1, j2, 3);
+                beta = CH1.GetValue(j1, j2, 4);
+                PrintRight(m_font8, m_brush1, 47.5f, 60, 45 + DefY, 50 + DefY, AddSpace(4, beta.ToString("0.0")), e);
+                PrintRight(m_font8, m_brush1, 47.5f, 60, 50 + DefY, 55 + DefY, AddSpace(4, fastAlpha.ToString("0.0")), e);
+                PrintRight(m_font8, m_brush1, 47.5f, 60, 55 + DefY, 60 + DefY, AddSpace(4, midAlpha.ToString("0.0")), e);
+                PrintRight(m_font8, m_brush1, 47.5f, 60, 60 + DefY, 65 + DefY, AddSpace(4, slowAlpha.ToString("0.0")), e);
+                PrintRight(m_font8, m_brush1, 47.5f, 60, 65 + DefY, 70 + DefY, AddSpace(4, theta.ToString("0.0")), e);
             }//endif
 
             //見出し
@@ -1587,26 +1587,26 @@ namespace MinDSensor5
                     PrintCenter(m_font8, m_brush1, 107.5f, 115, 50, 55, AddSpace(2, bOut[3].ToString()), e);
                     PrintCenter(m_font8, m_brush1, 100, 107.5f, 45, 50, AddSpace(2, bOutAve[4].ToString()), e);
                     PrintCenter(m_font8, m_brush1, 107.5f, 115, 45, 50, AddSpace(2, bOut[4].ToString()), e);
-                    c2 = 0;
-                    c1 = 0;
-                    c3 = 0;
-                    e2 = 0;
-                    fretu = 0;
+                    beta = 0;
+                    fastAlpha = 0;
+                    midAlpha = 0;
+                    slowAlpha = 0;
+                    theta = 0;
                     st = SetManager.BeforeTime - 1;
                     if (st > CH1.NowIndex - 1) {
                         st = CH1.NowIndex - 1;
                     }
 
-                    fretu = CH2.GetValue(0, st, 0);
-                    e2 = CH2.GetValue(0, st, 1);
-                    c3 = CH2.GetValue(0, st, 2);
-                    c1 = CH2.GetValue(0, st, 3);
-                    c2 = CH2.GetValue(0, st, 4);
-                    PrintRight(m_font8, m_brush1, 87.5f, 100, 45, 50, AddSpace(4, c2.ToString("0.0")), e);
-                    PrintRight(m_font8, m_brush1, 87.5f, 100, 50, 55, AddSpace(4, c1.ToString("0.0")), e);
-                    PrintRight(m_font8, m_brush1, 87.5f, 100, 55, 60, AddSpace(4, c3.ToString("0.0")), e);
-                    PrintRight(m_font8, m_brush1, 87.5f, 100, 60, 65, AddSpace(4, e2.ToString("0.0")), e);
-                    PrintRight(m_font8, m_brush1, 87.5f, 100, 65, 70, AddSpace(4, fretu.ToString("0.0")), e);
+                    theta = CH2.GetValue(0, st, 0);
+                    slowAlpha = CH2.GetValue(0, st, 1);
+                    midAlpha = CH2.GetValue(0, st, 2);
+                    fastAlpha = CH2.GetValue(0, st, 3);
+                    beta = CH2.GetValue(0, st, 4);
+                    PrintRight(m_font8, m_brush1, 87.5f, 100, 45, 50, AddSpace(4, beta.ToString("0.0")), e);
+                    PrintRight(m_font8, m_brush1, 87.5f, 100, 50, 55, AddSpace(4, fastAlpha.ToString("0.0")), e);
+                    PrintRight(m_font8, m_brush1, 87.5f, 100, 55, 60, AddSpace(4, midAlpha.ToString("0.0")), e);
+                    PrintRight(m_font8, m_brush1, 87.5f, 100, 60, 65, AddSpace(4, slowAlpha.ToString("0.0")), e);
+                    PrintRight(m_font8, m_brush1, 87.5f, 100, 65, 70, AddSpace(4, theta.ToString("0.0")), e);
                 }//endif
 
                 //---- CH2
@@ -1656,27 +1656,27 @@ namespace MinDSensor5
                     PrintCenter(m_font8, m_brush1, 100, 107.5f, 45 + DefY, 50 + DefY, AddSpace(2, duOutAve[4].ToString()), e);
                     PrintCenter(m_font8, m_brush1, 107.5f, 115, 45 + DefY, 50 + DefY, AddSpace(2, duOut[4].ToString()), e);
 
-                    c2 = 0;
-                    c1 = 0;
-                    c3 = 0;
-                    e2 = 0;
-                    fretu = 0;
+                    beta = 0;
+                    fastAlpha = 0;
+                    midAlpha = 0;
+                    slowAlpha = 0;
+                    theta = 0;
                     st = (SetManager.BeforeTime + SetManager.DuringTime) - 1;
 
                     if (st > CH1.NowIndex - 1) {
                         st = CH1.NowIndex - 1;
                     }
 
-                    fretu = CH2.GetValue(SetManager.BeforeTime, st, 0);
-                    e2 = CH2.GetValue(SetManager.BeforeTime, st, 1);
-                    c3 = CH2.GetValue(SetManager.BeforeTime, st, 2);
-                    c1 = CH2.GetValue(SetManager.BeforeTime, st, 3);
-                    c2 = CH2.GetValue(SetManager.BeforeTime, st, 4);
-                    PrintRight(m_font8, m_brush1, 87.5f, 100, 45 + DefY, 50 + DefY, AddSpace(4, c2.ToString("0.0")), e);
-                    PrintRight(m_font8, m_brush1, 87.5f, 100, 50 + DefY, 55 + DefY, AddSpace(4, c1.ToString("0.0")), e);
-                    PrintRight(m_font8, m_brush1, 87.5f, 100, 55 + DefY, 60 + DefY, AddSpace(4, c3.ToString("0.0")), e);
-                    PrintRight(m_font8, m_brush1, 87.5f, 100, 60 + DefY, 65 + DefY, AddSpace(4, e2.ToString("0.0")), e);
-                    PrintRight(m_font8, m_brush1, 87.5f, 100, 65 + DefY, 70 + DefY, AddSpace(4, fretu.ToString("0.0")), e);
+                    theta = CH2.GetValue(SetManager.BeforeTime, st, 0);
+                    slowAlpha = CH2.GetValue(SetManager.BeforeTime, st, 1);
+                    midAlpha = CH2.GetValue(SetManager.BeforeTime, st, 2);
+                    fastAlpha = CH2.GetValue(SetManager.BeforeTime, st, 3);
+                    beta = CH2.GetValue(SetManager.BeforeTime, st, 4);
+                    PrintRight(m_font8, m_brush1, 87.5f, 100, 45 + DefY, 50 + DefY, AddSpace(4, beta.ToString("0.0")), e);
+                    PrintRight(m_font8, m_brush1, 87.5f, 100, 50 + DefY, 55 + DefY, AddSpace(4, fastAlpha.ToString("0.0")), e);
+                    PrintRight(m_font8, m_brush1, 87.5f, 100, 55 + DefY, 60 + DefY, AddSpace(4, midAlpha.ToString("0.0")), e);
+                    PrintRight(m_font8, m_brush1, 87.5f, 100, 60 + DefY, 65 + DefY, AddSpace(4, slowAlpha.ToString("0.0")), e);
+                    PrintRight(m_font8, m_brush1, 87.5f, 100, 65 + DefY, 70 + DefY, AddSpace(4, theta.ToString("0.0")), e);
                 }//endif
 
                 // DefY is 55 here, so these are the During headings. The Before headings were
@@ -1714,27 +1714,27 @@ namespace MinDSensor5
                     PrintCenter(m_font8, m_brush1, 100, 107.5f, 45 + DefY, 50 + DefY, AddSpace(2, aOutAve[4].ToString()), e);
                     PrintCenter(m_font8, m_brush1, 107.5f, 115, 45 + DefY, 50 + DefY, AddSpace(2, aOut[4].ToString()), e);
 
-                    c2 = 0;
-                    c1 = 0;
-                    c3 = 0;
-                    e2 = 0;
-                    fretu = 0;
+                    beta = 0;
+                    fastAlpha = 0;
+                    midAlpha = 0;
+                    slowAlpha = 0;
+                    theta = 0;
                     j1 = SetManager.BeforeTime + SetManager.DuringTime;
                     j2 = SetManager.BeforeTime + SetManager.DuringTime + SetManager.AfterTime - 1;
                     if (j2 > CH1.NowIndex - 1) {
                         j2 = CH1.NowIndex - 1;
                     }
 
-                    fretu = CH2.GetValue(j1, j2, 0);
-                    e2 = CH2.GetValue(j1, j2, 1);
-                    c3 = CH2.GetValue(j1, j2, 2);
-                    c1 = CH2.GetValue(j1, j2, 3);
-                    c2 = CH2.GetValue(j1, j2, 4);
-                    PrintRight(m_font8, m_brush1, 87.5f, 100, 45 + DefY, 50 + DefY, AddSpace(4, c2.ToString("0.0")), e);
-                    PrintRight(m_font8, m_brush1, 87.5f, 100, 50 + DefY, 55 + DefY, AddSpace(4, c1.ToString("0.0")), e);
-                    PrintRight(m_font8, m_brush1, 87.5f, 100, 55 + DefY, 60 + DefY, AddSpace(4, c3.ToString("0.0")), e);
-                    PrintRight(m_font8, m_brush1, 87.5f, 100, 60 + DefY, 65 + DefY, AddSpace(4, e2.ToString("0.0")), e);
-                    PrintRight(m_font8, m_brush1, 87.5f, 100, 65 + DefY, 70 + DefY, AddSpace(4, fretu.ToString("0.0")), e);
+                    theta = CH2.GetValue(j1, j2, 0);
+                    slowAlpha = CH2.GetValue(j1, j2, 1);
+                    midAlpha = CH2.GetValue(j1, j2, 2);
+                    fastAlpha = CH2.GetValue(j1, j2, 3);
+                    beta = CH2.GetValue(j1, j2, 4);
+                    PrintRight(m_font8, m_brush1, 87.5f, 100, 45 + DefY, 50 + DefY, AddSpace(4, beta.ToString("0.0")), e);
+                    PrintRight(m_font8, m_brush1, 87.5f, 100, 50 + DefY, 55 + DefY, AddSpace(4, fastAlpha.ToString("0.0")), e);
+                    PrintRight(m_font8, m_brush1, 87.5f, 100, 55 + DefY, 60 + DefY, AddSpace(4, midAlpha.ToString("0.0")), e);
+                    PrintRight(m_font8, m_brush1, 87.5f, 100, 60 + DefY, 65 + DefY, AddSpace(4, slowAlpha.ToString("0.0")), e);
+                    PrintRight(m_font8, m_brush1, 87.5f, 100, 65 + DefY, 70 + DefY, AddSpace(4, theta.ToString("0.0")), e);
                 }//endif
             }//endif
         }//end Print_Result1(e)
@@ -2183,13 +2183,13 @@ namespace MinDSensor5
         #region 評価メントの作図
 
         private void PrintResultCom(PrintPageEventArgs e) {
-            int fft1;
-            int fft2;
-            int fft3;
-            int fft4;
-            int fft5;
-            int emgytu;
-            int humytu;
+            int theta;
+            int slowAlpha;
+            int midAlpha;
+            int fastAlpha;
+            int beta;
+            int emgAverage;
+            int humAverage;
             String strm;
             String stra;
             String strd;
@@ -2243,44 +2243,44 @@ namespace MinDSensor5
                 List<float> ret1 = CH11.RangeFFTRatio(0, tmpSetMan.BeforeTime, nowIndex);
                 // Ratios become whole percentages by truncation. 0.257 becomes 25, which meets a
                 // 25 threshold in GetComment, while 0.249 becomes 24 and does not.
-                fft1 = (int)(ret1[0] * 100);
-                fft2 = (int)(ret1[1] * 100);
-                fft3 = (int)(ret1[2] * 100);
-                fft4 = (int)(ret1[3] * 100);
-                fft5 = (int)(ret1[4] * 100);
-                humytu = CH11.AverageEmgHum(0, tmpSetMan.BeforeTime, nowIndex, false);
-                emgytu = CH11.AverageEmgHum(0, tmpSetMan.BeforeTime, nowIndex, true);
+                theta = (int)(ret1[0] * 100);
+                slowAlpha = (int)(ret1[1] * 100);
+                midAlpha = (int)(ret1[2] * 100);
+                fastAlpha = (int)(ret1[3] * 100);
+                beta = (int)(ret1[4] * 100);
+                humAverage = CH11.AverageEmgHum(0, tmpSetMan.BeforeTime, nowIndex, false);
+                emgAverage = CH11.AverageEmgHum(0, tmpSetMan.BeforeTime, nowIndex, true);
                 // GetComment takes β first, so the list is passed in reverse: index 4 is β and
                 // index 0 is θ, as in the PrintAlpha legend.
-                strm = GetComment(fft5, fft4, fft3, fft2, fft1, humytu, emgytu);
+                strm = GetComment(beta, fastAlpha, midAlpha, slowAlpha, theta, humAverage, emgAverage);
 
                 // During gets a comment only once NowIndex is strictly greater than BeforeTime.
                 // When they are equal the text stays empty.
                 if (nowIndex > tmpSetMan.BeforeTime) {
 
                     List<float> ret2 = CH11.RangeFFTRatio(tmpSetMan.BeforeTime, (tmpSetMan.BeforeTime + tmpSetMan.DuringTime), nowIndex);
-                    fft1 = (int)(ret2[0] * 100);
-                    fft2 = (int)(ret2[1] * 100);
-                    fft3 = (int)(ret2[2] * 100);
-                    fft4 = (int)(ret2[3] * 100);
-                    fft5 = (int)(ret2[4] * 100);
-                    humytu = CH11.AverageEmgHum(tmpSetMan.BeforeTime, (tmpSetMan.BeforeTime + tmpSetMan.DuringTime), nowIndex, false);
-                    emgytu = CH11.AverageEmgHum(tmpSetMan.BeforeTime, (tmpSetMan.BeforeTime + tmpSetMan.DuringTime), nowIndex, true);
-                    stra = GetComment(fft5, fft4, fft3, fft2, fft1, humytu, emgytu);
+                    theta = (int)(ret2[0] * 100);
+                    slowAlpha = (int)(ret2[1] * 100);
+                    midAlpha = (int)(ret2[2] * 100);
+                    fastAlpha = (int)(ret2[3] * 100);
+                    beta = (int)(ret2[4] * 100);
+                    humAverage = CH11.AverageEmgHum(tmpSetMan.BeforeTime, (tmpSetMan.BeforeTime + tmpSetMan.DuringTime), nowIndex, false);
+                    emgAverage = CH11.AverageEmgHum(tmpSetMan.BeforeTime, (tmpSetMan.BeforeTime + tmpSetMan.DuringTime), nowIndex, true);
+                    stra = GetComment(beta, fastAlpha, midAlpha, slowAlpha, theta, humAverage, emgAverage);
                 } else {
                     stra = "";
                 }
 
                 if (nowIndex > (tmpSetMan.BeforeTime + tmpSetMan.DuringTime)) {
                     List<float> ret3 = CH11.RangeFFTRatio((tmpSetMan.BeforeTime + tmpSetMan.DuringTime), CH11.GetDataCount(), nowIndex);
-                    fft1 = (int)(ret3[0] * 100);
-                    fft2 = (int)(ret3[1] * 100);
-                    fft3 = (int)(ret3[2] * 100);
-                    fft4 = (int)(ret3[3] * 100);
-                    fft5 = (int)(ret3[4] * 100);
-                    humytu = CH11.AverageEmgHum((tmpSetMan.BeforeTime + tmpSetMan.DuringTime), CH11.GetDataCount(), nowIndex, false);
-                    emgytu = CH11.AverageEmgHum((tmpSetMan.BeforeTime + tmpSetMan.DuringTime), CH11.GetDataCount(), nowIndex, true);
-                    strd = GetComment(fft5, fft4, fft3, fft2, fft1, humytu, emgytu);
+                    theta = (int)(ret3[0] * 100);
+                    slowAlpha = (int)(ret3[1] * 100);
+                    midAlpha = (int)(ret3[2] * 100);
+                    fastAlpha = (int)(ret3[3] * 100);
+                    beta = (int)(ret3[4] * 100);
+                    humAverage = CH11.AverageEmgHum((tmpSetMan.BeforeTime + tmpSetMan.DuringTime), CH11.GetDataCount(), nowIndex, false);
+                    emgAverage = CH11.AverageEmgHum((tmpSetMan.BeforeTime + tmpSetMan.DuringTime), CH11.GetDataCount(), nowIndex, true);
+                    strd = GetComment(beta, fastAlpha, midAlpha, slowAlpha, theta, humAverage, emgAverage);
                 } else {
                     strd = "";
                 }
@@ -2298,41 +2298,41 @@ namespace MinDSensor5
                 e.Graphics.DrawString(strd, m_font10, m_brush1, 1600 / PrnX, 10000 / PrnY, new StringFormat());
                 if (SetManager.CHuse == 2) {
                     List<float> ret4 = CH21.RangeFFTRatio(0, tmpSetMan.BeforeTime, nowIndex);
-                    fft1 = (int)(ret4[0] * 100);
-                    fft2 = (int)(ret4[1] * 100);
-                    fft3 = (int)(ret4[2] * 100);
-                    fft4 = (int)(ret4[3] * 100);
-                    fft5 = (int)(ret4[4] * 100);
-                    humytu = CH21.AverageEmgHum(0, tmpSetMan.BeforeTime, nowIndex, false);
-                    emgytu = CH21.AverageEmgHum(0, tmpSetMan.BeforeTime, nowIndex, true);
+                    theta = (int)(ret4[0] * 100);
+                    slowAlpha = (int)(ret4[1] * 100);
+                    midAlpha = (int)(ret4[2] * 100);
+                    fastAlpha = (int)(ret4[3] * 100);
+                    beta = (int)(ret4[4] * 100);
+                    humAverage = CH21.AverageEmgHum(0, tmpSetMan.BeforeTime, nowIndex, false);
+                    emgAverage = CH21.AverageEmgHum(0, tmpSetMan.BeforeTime, nowIndex, true);
                     // stra is reused for channel 2's Before text. Channel 1's During text was
                     // already drawn above, so the overwrite does not change it.
-                    stra = GetComment(fft5, fft4, fft3, fft2, fft1, humytu, emgytu);
+                    stra = GetComment(beta, fastAlpha, midAlpha, slowAlpha, theta, humAverage, emgAverage);
                     if (nowIndex > tmpSetMan.BeforeTime) {
 
                         List<float> ret5 = CH21.RangeFFTRatio(tmpSetMan.BeforeTime, (tmpSetMan.BeforeTime + tmpSetMan.DuringTime), nowIndex);
-                        fft1 = (int)(ret5[0] * 100);
-                        fft2 = (int)(ret5[1] * 100);
-                        fft3 = (int)(ret5[2] * 100);
-                        fft4 = (int)(ret5[3] * 100);
-                        fft5 = (int)(ret5[4] * 100);
-                        humytu = CH21.AverageEmgHum(tmpSetMan.BeforeTime, (tmpSetMan.BeforeTime + tmpSetMan.DuringTime), nowIndex, false);
-                        emgytu = CH21.AverageEmgHum(tmpSetMan.BeforeTime, (tmpSetMan.BeforeTime + tmpSetMan.DuringTime), nowIndex, true);
-                        strs = GetComment(fft5, fft4, fft3, fft2, fft1, humytu, emgytu);
+                        theta = (int)(ret5[0] * 100);
+                        slowAlpha = (int)(ret5[1] * 100);
+                        midAlpha = (int)(ret5[2] * 100);
+                        fastAlpha = (int)(ret5[3] * 100);
+                        beta = (int)(ret5[4] * 100);
+                        humAverage = CH21.AverageEmgHum(tmpSetMan.BeforeTime, (tmpSetMan.BeforeTime + tmpSetMan.DuringTime), nowIndex, false);
+                        emgAverage = CH21.AverageEmgHum(tmpSetMan.BeforeTime, (tmpSetMan.BeforeTime + tmpSetMan.DuringTime), nowIndex, true);
+                        strs = GetComment(beta, fastAlpha, midAlpha, slowAlpha, theta, humAverage, emgAverage);
                     } else {
                         strs = "";
                     }
 
                     if (nowIndex > (tmpSetMan.BeforeTime + tmpSetMan.DuringTime)) {
                         List<float> ret6 = CH21.RangeFFTRatio((tmpSetMan.BeforeTime + tmpSetMan.DuringTime), CH21.GetDataCount(), nowIndex);
-                        fft1 = (int)(ret6[0] * 100);
-                        fft2 = (int)(ret6[1] * 100);
-                        fft3 = (int)(ret6[2] * 100);
-                        fft4 = (int)(ret6[3] * 100);
-                        fft5 = (int)(ret6[4] * 100);
-                        humytu = CH21.AverageEmgHum((tmpSetMan.BeforeTime + tmpSetMan.DuringTime), CH21.GetDataCount(), nowIndex, false);
-                        emgytu = CH21.AverageEmgHum((tmpSetMan.BeforeTime + tmpSetMan.DuringTime), CH21.GetDataCount(), nowIndex, true);
-                        keik = GetComment(fft5, fft4, fft3, fft2, fft1, humytu, emgytu);
+                        theta = (int)(ret6[0] * 100);
+                        slowAlpha = (int)(ret6[1] * 100);
+                        midAlpha = (int)(ret6[2] * 100);
+                        fastAlpha = (int)(ret6[3] * 100);
+                        beta = (int)(ret6[4] * 100);
+                        humAverage = CH21.AverageEmgHum((tmpSetMan.BeforeTime + tmpSetMan.DuringTime), CH21.GetDataCount(), nowIndex, false);
+                        emgAverage = CH21.AverageEmgHum((tmpSetMan.BeforeTime + tmpSetMan.DuringTime), CH21.GetDataCount(), nowIndex, true);
+                        keik = GetComment(beta, fastAlpha, midAlpha, slowAlpha, theta, humAverage, emgAverage);
                     } else {
                         keik = "";
                     }
@@ -2372,17 +2372,17 @@ namespace MinDSensor5
             string humFile = "";
             string emgFile = "";
             string comentFile = "";
-            string HumFile = Common.GetAppPath();
-            string EmgFile = HumFile;
-            string CmtFile = HumFile;
+            string humPrefix = Common.GetAppPath();
+            string emgPrefix = humPrefix;
+            string comentPrefix = humPrefix;
 
             string retComentMsg = "";
 
             // The three prefixes differ only in the digit after CMTJ, and the level number is
             // appended to it.
-            HumFile = HumFile + "\\TXT\\CMTJ0_";
-            EmgFile = EmgFile + "\\TXT\\CMTJ1_";
-            CmtFile = CmtFile + "\\TXT\\CMTJ2_";
+            humPrefix = humPrefix + "\\TXT\\CMTJ0_";
+            emgPrefix = emgPrefix + "\\TXT\\CMTJ1_";
+            comentPrefix = comentPrefix + "\\TXT\\CMTJ2_";
             // 50以上・・・1	10以上50未満・・・2	5以上10未満・・・3	5未満・・・表示なし
             if (hum >= 50) {
                 // HUM 12 gives level 2 and the file CMTJ0_2.txt. Below 5 there is no HUM text.
@@ -2438,9 +2438,9 @@ namespace MinDSensor5
             }
             // The paths are built even when a level is empty (CMTJ0_.txt), but a file is only read
             // when its level is set.
-            humFile = HumFile + humNum + ".txt";
-            emgFile = EmgFile + emgNum + ".txt";
-            comentFile = CmtFile + comentNum + ".txt";
+            humFile = humPrefix + humNum + ".txt";
+            emgFile = emgPrefix + emgNum + ".txt";
+            comentFile = comentPrefix + comentNum + ".txt";
             if (humNum != "") {
                 retComentMsg = Common.GetTxtString(humFile);
             }
