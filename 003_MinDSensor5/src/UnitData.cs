@@ -110,24 +110,24 @@ namespace MinDSensor5
         private List<double> Cut(double[] dataArray)
         {
 
-            List<double> _SendList = new List<double>();
+            List<double> cutList = new List<double>();
             // An empty block becomes 1024 zeros, so the later steps still have a full-length array
             // to work on.
             if (dataArray.Length <= 0)
             {
                 for (int i = 0; i < 1024; i++)
                 {
-                    _SendList.Add(0.0);
+                    cutList.Add(0.0);
                 }
-                return _SendList;
+                return cutList;
             }
             else if (dataArray.Length == 1024)
             {
                 for (int i = 0; i < 1024; i++)
                 {
-                    _SendList.Add(dataArray[i]);
+                    cutList.Add(dataArray[i]);
                 }
-                return _SendList;
+                return cutList;
             }
             else
             {
@@ -140,9 +140,9 @@ namespace MinDSensor5
                 for (int i = 0; i < 1024; i++)
                 {
                     index = (int)(size * i - 0.5);
-                    _SendList.Add(dataArray[index]);
+                    cutList.Add(dataArray[index]);
                 }
-                return _SendList;
+                return cutList;
             }
         }
         #endregion
@@ -352,9 +352,9 @@ namespace MinDSensor5
             // is multiplied by 100 before the integer division, to keep two decimal digits. The
             // result is then multiplied by 16. For example, bins that all equal 2 give 200 * 16 =
             // 3200.
-            int sum = 0;
+            int count = 0;
             int rtn = 0;
-            int ave = 0;
+            int total = 0;
             int MaxIndex = 0;
             List<int> lstArray = new List<int>();
 
@@ -370,10 +370,10 @@ namespace MinDSensor5
 
             for (int i = 199; i < MaxIndex; i++)
             {
-                ave += (lstArray[i] * 100);
-                sum++;
+                total += (lstArray[i] * 100);
+                count++;
             }
-            rtn = ave / sum;
+            rtn = total / count;
             return rtn * 4 * 4;
         }
 
@@ -627,13 +627,13 @@ namespace MinDSensor5
             // An EQ value of 10 means a factor of 1.0. For example, Gain 50 with EQ 10 and ARR
             // 0.55 gives (int)(50 * 1.0 * 0.55) = 27.
             for (i = 0; i <= 23; i++)
-                RstFftData.Add((int)(settingManager.Gain[i] * ((double)settingManager.EQ[i] * 0.1D) * ARR[i]));
+                RstFftData.Add((int)(settingManager.Gain[i] * (settingManager.EQ[i] * 0.1D) * ARR[i]));
 
-			// dck1 sets PEAK from the band maxima. The check after it can then override PEAK.
-			dck1();
+			// CalcBandPeak sets PEAK from the band maxima. The check after it can then override PEAK.
+			CalcBandPeak();
             // If any raw sample is 80 or more, PEAK is forced to 3. That falls outside every band
             // range, so FFTSuperiorityRange reports 5.
-            if (up80chk())
+            if (HasSampleOf80OrMore())
             {
                 PEAK = 3;
             }
@@ -642,7 +642,7 @@ namespace MinDSensor5
 		/// <summary>
 		/// Returns true as soon as one sample reaches 80. An empty array returns false.
 		/// </summary>
-		private bool up80chk()
+		private bool HasSampleOf80OrMore()
 		{
 			bool ret = false;
 			for(int i=0;i<DataArray.Count;i++)
@@ -660,7 +660,7 @@ namespace MinDSensor5
 		/// 4 to 6 are SMAX, 7 to 8 are A1, 9 to 11 are A2, 12 to 14 are A3, and 15 to 23 are B. It
 		/// then sets PEAK to the first bin of the band with the largest maximum.
 		/// </summary>
-		private void dck1()
+		private void CalcBandPeak()
 		{
 			int[] Fmax=new int[6];
 			int Tmp=0;
@@ -824,7 +824,7 @@ namespace MinDSensor5
 
 			for(I=0;I<=6;I++)
 			{
-				N=Microsoft.VisualBasic.Conversion.Fix(N/2);
+				N=N/2;
 
 				do
 				{
@@ -834,13 +834,13 @@ namespace MinDSensor5
 						{
 							T=k;
 						}
-						else if(Microsoft.VisualBasic.Conversion.Fix(2^L-1)==0)
+						else if((2^L-1)==0)
 						{
 							T=0;
 						}
 						else
 						{
-							T=k/Microsoft.VisualBasic.Conversion.Fix(2^L-1);
+							T=k/(2^L-1);
 						}
 						// The masks keep the indices inside the tables: 128 entries for Rev_tbl,
 						// and 64 for CC and SS.
@@ -994,15 +994,15 @@ namespace MinDSensor5
             // The inputs must hold at least 2^bitSize values. The inputs are first copied in
             // bit-reversed order, then the butterflies are done in place on the output arrays.
             int size = 1 << bitSize;
-            int[] bitScrollArray = BitScrollArray(size);
+            int[] bitReversal = BitReversalArray(size);
 
             outputRe = new double[size];
             outputIm = new double[size];
 
             for (int i = 0; i < size; ++i)
             {
-                outputRe[i] = inputRe[bitScrollArray[i]];
-                outputIm[i] = inputIm[bitScrollArray[i]];
+                outputRe[i] = inputRe[bitReversal[i]];
+                outputIm[i] = inputIm[bitReversal[i]];
             }
 
             for (int bit = 1; bit <= bitSize; ++bit)
@@ -1044,7 +1044,7 @@ namespace MinDSensor5
         /// <summary>配列インデックス入れ替えメソッド</summary>
         /// <param name="arraySize">配列の数</param>
         /// <returns>ビット反転した配列インデックス</returns>
-        private static int[] BitScrollArray(int arraySize)
+        private static int[] BitReversalArray(int arraySize)
         {
             // This builds bit-reversed indices by doubling the table, adding a halving offset each
             // time. For size 8 the result is 0, 4, 2, 6, 1, 5, 3, 7.
