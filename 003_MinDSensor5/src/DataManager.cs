@@ -492,8 +492,8 @@ namespace MinDSensor5 {
             // TotalTime * 60 entries and the sample that reaches the limit is dropped. Only the
             // channel 1 instance triggers the stop; channel 2 never stops reception itself.
             if ((sm.SerialFlag != 1) && ((this.GetDataCount() >= sm.TotalTime * 60) && (!this._isChannel2))) {
-                Receive recive = Receive.GetInstance();
-                recive.Stop(true);
+                Receive receive = Receive.GetInstance();
+                receive.Stop(true);
                 if (sm.ModeFlag != 2) {
                     Frm_MAINWIND frm = Frm_MAINWIND.GetInstance();
                     ShowSaveData showsavedata =new ShowSaveData(frm.ShowSaveDataDialg);
@@ -539,8 +539,8 @@ namespace MinDSensor5 {
             SettingManager sm = SettingManager.GetInstance();
             // For ch 0 this reads channel 1, and the branch below reads channel 1 again when ch is
             // 1; the ch + 1 lookup is what can return null for other values.
-            DataManager dmCh2 = DataManager.GetInstance(ch + 1);
-            int nowIndex = dmCh2.NowIndex;
+            DataManager dmCh = DataManager.GetInstance(ch + 1);
+            int nowIndex = dmCh.NowIndex;
             if (ch == 1) {
                 DataManager dm = DataManager.GetInstance(Channel.Ch1);
                 nowIndex = dm.NowIndex;
@@ -588,8 +588,8 @@ namespace MinDSensor5 {
             int sTime = 0;
             int eTime = 0;
             SettingManager sm = SettingManager.GetInstance();
-            DataManager dmCh2 = DataManager.GetInstance(ch + 1);
-            int nowIndex = dmCh2.NowIndex;
+            DataManager dmCh = DataManager.GetInstance(ch + 1);
+            int nowIndex = dmCh.NowIndex;
             if (ch == 1) {
                 DataManager dm = DataManager.GetInstance(Channel.Ch1);
                 nowIndex = dm.NowIndex;
@@ -772,10 +772,10 @@ namespace MinDSensor5 {
         /// cleared afterwards, even though Save reads both channels.
         /// </summary>
         public void AutoSave() {
-            string manualFile = this.AutoSavePath;
+            string autoSaveFile = this.AutoSavePath;
             DateTime dt = DateTime.Now;
-            manualFile += @"\data\" + dt.Year.ToString("0000") + dt.Month.ToString("00") + dt.Day.ToString("00") + dt.Hour.ToString("00") + dt.Minute.ToString("00") + dt.Second.ToString("00") + ".org";
-            this.Save(manualFile, "");
+            autoSaveFile += @"\data\" + dt.Year.ToString("0000") + dt.Month.ToString("00") + dt.Day.ToString("00") + dt.Hour.ToString("00") + dt.Minute.ToString("00") + dt.Second.ToString("00") + ".org";
+            this.Save(autoSaveFile, "");
             this.ResetData();
         }
         /// <summary>
