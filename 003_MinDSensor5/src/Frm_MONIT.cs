@@ -30,7 +30,7 @@ namespace MinDSensor5
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void frmFace_Load(object sender, EventArgs e)
+        private void Frm_MONIT_Load(object sender, EventArgs e)
         {
             picEl.BringToFront();
             this.picEmg.BringToFront();
@@ -357,7 +357,7 @@ namespace MinDSensor5
             this.Text = "Ch1";
             this.TopMost = true;
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.Frm_MONIT_FormClosing);
-            this.Load += new System.EventHandler(this.frmFace_Load);
+            this.Load += new System.EventHandler(this.Frm_MONIT_Load);
             this.panel1.ResumeLayout(false);
             this.panel1.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.picEl)).EndInit();
