@@ -167,8 +167,8 @@ namespace MinDSensor5
             _X /= Length;
             _Y /= Length;
 
-            _sX = (double)Math.Sqrt(_X);
-            _sY = (double)Math.Sqrt(_Y);
+            _sX = Math.Sqrt(_X);
+            _sY = Math.Sqrt(_Y);
             // Guards the division below; a constant series has zero deviation.
             if (_sX == 0 || _sY == 0)
             {

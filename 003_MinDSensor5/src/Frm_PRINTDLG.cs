@@ -534,7 +534,7 @@ namespace MinDSensor5
                 GYM = 530;
             }
             System.Drawing.Font mf = SetManager.MemFont;
-            g_tmpRaw.DrawString("電圧(μV)", mf, System.Drawing.Brushes.Black, new Point(0, (int)GYM - 20));
+            g_tmpRaw.DrawString("電圧(μV)", mf, System.Drawing.Brushes.Black, new Point(0, GYM - 20));
             // Ticks are at GYM (max), +37 (max/2), +75 (0), +111 (min/2) and +150 (min) on the
             // 150-unit box. Each label is raised by half the font height to centre it on its tick.
             g_tmpRaw.DrawLine(System.Drawing.Pens.Black, 25, GYM, 30, GYM);
@@ -577,7 +577,7 @@ namespace MinDSensor5
             }
             System.Drawing.Font mf = SetManager.MemFont;
 
-            g_tmpFft.DrawString("電圧(μV)", mf, System.Drawing.Brushes.Black, new Point(0, (int)GYM + 5));
+            g_tmpFft.DrawString("電圧(μV)", mf, System.Drawing.Brushes.Black, new Point(0, GYM + 5));
             // The box spans GYM + 20 to GYM + 170 (340–490 for channel 1). Labels are max, 3/4,
             // 1/2, 1/4 and 0 in integer μV, so a max of 30 labels 21, 15 and 7.
             g_tmpFft.DrawLine(System.Drawing.Pens.Black, 25, 20 + GYM, 30, 20 + GYM);
@@ -733,7 +733,7 @@ namespace MinDSensor5
 
             // ppx is the horizontal step per sample: the one-second width divided by DataCount.
             // Each second fills the same width whatever its sample count.
-            float ppx = (float)(((float)FrmMain.GetOneSecMemWidth() / dat.DataCount));
+            float ppx = FrmMain.GetOneSecMemWidth() / dat.DataCount;
             int height = 150;
             int ypt = 0;
             if (channelNumber == Channel.Ch1) {
@@ -975,7 +975,7 @@ namespace MinDSensor5
             // The axis origin lies yh, rounded down to a multiple of 8, below a title band two
             // font heights tall. The nine labels 80 down to 0 are yh / 8 apart, so 80 μV is the
             // top and each step is 10 μV.
-            Point zero_point = new Point(40, ((int)tbm2 + yh / 8 * 8) + YYM);
+            Point zero_point = new Point(40, (tbm2 + yh / 8 * 8) + YYM);
             for (int i = 0; i < 9; i++) {
                 if (i == 8) {
                     threeGraph.DrawLine(System.Drawing.Pens.Black, 36, zero_point.Y, 700 - xw, zero_point.Y);
@@ -1012,7 +1012,7 @@ namespace MinDSensor5
             int wky = wkh / 23;
             // zero_point carries no channel offset here; startPoint adds YYM. yh / 8 * 8 rounds yh
             // down to a multiple of 8, the same as the axis in DrawThreeDGraph.
-            Point zero_point = new Point(40, (int)(tbm2 + yh / 8 * 8));
+            Point zero_point = new Point(40, tbm2 + yh / 8 * 8);
             int wkx = xw / 60;
             // wkz is the vertical step per line, a sixtieth of the height between row 125 and the
             // baseline. Integer division makes it 0 when that height is under 60.
@@ -1048,7 +1048,7 @@ namespace MinDSensor5
                 tmpPeak = unitDat.PEAK;
 
                 //面ブラシ
-                SolidBrush sb2 = SetManager.GetHzColor((int)tmpPeak);
+                SolidBrush sb2 = SetManager.GetHzColor(tmpPeak);
 
                 //面ブラシ
                 threeGraphics.FillPolygon(sb2, pts.ToArray());

@@ -71,7 +71,7 @@ namespace MinDSensor5
             Int32 timestamp = this.Index;
             // Index is read as whole seconds; e.g. 125 gives min 2 and sec 5, shown as "02:05".
             // Minutes are not wrapped at 60, so 3725 shows "62:05".
-            Int32 min = (Int32)timestamp / 60;
+            Int32 min = timestamp / 60;
             Int32 sec = timestamp % 60;
             String time = min.ToString("00") + ":" + sec.ToString("00");
             // The text is recomputed on every hover, so a changed Index shows up the next time the
