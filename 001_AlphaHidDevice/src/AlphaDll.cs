@@ -252,8 +252,8 @@ namespace AlphaHidDevice
             hDevInfo = SetupDiGetClassDevs(ref gHid, null, 0, 16 | 2);
             DevInterfaceData.cbSize = Marshal.SizeOf(DevInterfaceData);
 
-            Regex reg = new Regex(Device_Vid_String, RegexOptions.Compiled | RegexOptions.IgnoreCase);
-            Regex reg1 = new Regex(Device_Pid_String, RegexOptions.Compiled | RegexOptions.IgnoreCase);
+            Regex vidRegex = new Regex(Device_Vid_String, RegexOptions.Compiled | RegexOptions.IgnoreCase);
+            Regex pidRegex = new Regex(Device_Pid_String, RegexOptions.Compiled | RegexOptions.IgnoreCase);
             // Enumeration stops at the first index for which the call returns 0.
             for (Int32 i = 0; SetupDiEnumDeviceInterfaces(hDevInfo, 0, ref gHid, i, ref DevInterfaceData) != 0; i++)
             {
@@ -266,41 +266,41 @@ namespace AlphaHidDevice
                     ref BuffSize,
                     System.IntPtr.Zero);
                 DevInterfaceDetailData.cbSize = Marshal.SizeOf(DevInterfaceDetailData);
-                IntPtr DDD = Marshal.AllocHGlobal(BuffSize);
+                IntPtr detailData = Marshal.AllocHGlobal(BuffSize);
                 // cbSize must be the fixed header size, not the buffer size: in a 64-bit process
                 // the padded 8, otherwise a 4-byte field plus one character (6 with 2-byte
                 // characters).
-                Marshal.WriteInt32(DDD, IntPtr.Size == 8 ? 8 : 4 + Marshal.SystemDefaultCharSize);
+                Marshal.WriteInt32(detailData, IntPtr.Size == 8 ? 8 : 4 + Marshal.SystemDefaultCharSize);
                 SetupDiGetDeviceInterfaceDetail(hDevInfo,
                     ref DevInterfaceData,
-                    DDD,
+                    detailData,
                     BuffSize,
                     ref BuffSize,
                     System.IntPtr.Zero);
 
                 // DevicePath begins right after the 4-byte cbSize field.
-                IntPtr pdevPath = new IntPtr(DDD.ToInt64() + 4);
-                String mes = Marshal.PtrToStringAuto(pdevPath);
+                IntPtr pdevPath = new IntPtr(detailData.ToInt64() + 4);
+                String devicePath = Marshal.PtrToStringAuto(pdevPath);
                 // The path has already been copied into a managed string, so the buffer can be
                 // freed before matching.
-                Marshal.FreeHGlobal(DDD);
+                Marshal.FreeHGlobal(detailData);
                 Match m;
 
                 // Both the vendor and the product substring must match. Missing either one skips
                 // the interface.
-                m = reg.Match(mes);
+                m = vidRegex.Match(devicePath);
                 if (!m.Success)
                 {
                     continue;
                 }
 
-                m = reg1.Match(mes);
+                m = pidRegex.Match(devicePath);
                 if (!m.Success)
                 {
                     continue;
                 }
 
-                devList.Add(mes);
+                devList.Add(devicePath);
             }
             SetupDiDestroyDeviceInfoList(hDevInfo);
             return devList;
