@@ -28,14 +28,13 @@ private void er() //說明未用
 //註銷設備通知
 public unsafe int UnregisterDeviceNotify()
 { 
-  IntPtr t = hDevNotify; 
-  return Module1.UnregisterDeviceNotification((void*)t);
+  return NativeMethods.UnregisterDeviceNotification((void*)hDevNotify);
 }
 
 //註銷設備通知
 public unsafe int UnregisterDeviceNotify(IntPtr handle)
 { 
-  return Module1.UnregisterDeviceNotification((void*)handle);
+  return NativeMethods.UnregisterDeviceNotification((void*)handle);
 }
 
     
@@ -54,7 +53,7 @@ public static int OnDeviceNotification(IntPtr wParam, IntPtr lParam)
 
 
 // 以下為模板代碼
-protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool t) 
+protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) 
 {
 }
 

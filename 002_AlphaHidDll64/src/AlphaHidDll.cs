@@ -25,13 +25,13 @@ private unsafe IntPtr OpenDev(char* devName)
 {
     // Opens an existing device for reading and writing, shared for both. Failure returns
     // INVALID_HANDLE_VALUE (-1), not zero.
-    return (IntPtr)Module1.CreateFileW(devName, 0xc0000000, 3, null, 3, 0, null);
+    return (IntPtr)NativeMethods.CreateFileW(devName, 0xc0000000, 3, null, 3, 0, null);
 }
 
 //關閉設備
 public unsafe void CloseDevice(IntPtr handle)
 {
-    Module1.CloseHandle((void*)handle);
+    NativeMethods.CloseHandle((void*)handle);
 }
 
 
@@ -41,7 +41,7 @@ public unsafe void CloseDevice(IntPtr handle)
 
 
 // 以下為模板代碼
-protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool t) 
+protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) 
 {
 }
 

@@ -4,7 +4,7 @@ namespace AlphaHidDll64
 {
 
 // モジュールのネイティブ関数
-internal static unsafe class Module1
+internal static unsafe class NativeMethods
 {
 
 [DllImport("kernel32.dll")]
