@@ -158,12 +158,12 @@ namespace MinDSensor5
             else if (_comStatus == ComStatus.Reset)
             {
                 this.ComStatus = ComStatus.Run;
-                MainRoop();
+                MainLoop();
             }
             else if (_comStatus == ComStatus.None)
             {
                 this.ComStatus = ComStatus.Run;
-                MainRoop();
+                MainLoop();
             }
         }
 
@@ -190,7 +190,7 @@ namespace MinDSensor5
         /// <summary>
         /// 一時停止操作を行う
         /// </summary>
-        private void PauseRoop()
+        private void PauseLoop()
         {
             // Incoming bytes are discarded during the pause so stale data is not read as readings
             // on resume.
@@ -207,7 +207,7 @@ namespace MinDSensor5
         /// <summary>
         /// すべての処理のメインループ
         /// </summary>
-        private void MainRoop()
+        private void MainLoop()
         {
             try
             {
@@ -223,7 +223,7 @@ namespace MinDSensor5
                     {
                         Console.WriteLine("状態：{0}", _comStatus);
                         SendData("S");
-                        PauseRoop();
+                        PauseLoop();
                     }
                     else if (_comStatus == ComStatus.Reset)
                     {
@@ -240,15 +240,15 @@ namespace MinDSensor5
                     {
                         Console.WriteLine("状態：{0}", _comStatus);
                         SendData("G");
-                        SearchKoronRoop();
-                        RecvRoop();
+                        SearchColonLoop();
+                        RecvLoop();
                     }
                     else if (_comStatus == ComStatus.Run)
                     {
                         Console.WriteLine("状態：{0}", _comStatus);
-                        StartRoop();
-                        SearchKoronRoop();
-                        RecvRoop();
+                        StartLoop();
+                        SearchColonLoop();
+                        RecvLoop();
                     }
                     else if (this.ComStatus == ComStatus.Exit)
                     {
@@ -280,7 +280,7 @@ namespace MinDSensor5
         /// <summary>
         /// 「開始」コマンドを送信
         /// </summary>
-        private void StartRoop()
+        private void StartLoop()
         {
             SendData("B");
         }
@@ -288,7 +288,7 @@ namespace MinDSensor5
         /// <summary>
         /// ":"を探す({周り続ける)
         /// </summary>
-        private void SearchKoronRoop()
+        private void SearchColonLoop()
         {
             // Returns after the third ':' byte (58) or when the state becomes Exit; it never times
             // out otherwise.
@@ -319,7 +319,7 @@ namespace MinDSensor5
         /// <summary>
         /// 受信を行う
         /// </summary>
-        private void RecvRoop()
+        private void RecvLoop()
         {
             byte[] b = new byte[2];
             int n;
@@ -328,7 +328,7 @@ namespace MinDSensor5
             string s1;
             string s2;
             double recv;
-            List<double> sbBuffer = new List<double>();
+            List<double> recvBuffer = new List<double>();
             if (!this._isChannelCh2)
             {
                 // Only channel 1 sets the shared deadline, one second from the start of receiving.
@@ -361,7 +361,7 @@ namespace MinDSensor5
                     {
                         // A batch is handed over only when the shared second has passed and at
                         // least 256 values are buffered; until then every pass reads another pair.
-                        if (DateTime.Now >= _nextTime && sbBuffer.Count >= 256)
+                        if (DateTime.Now >= _nextTime && recvBuffer.Count >= 256)
                         {
                             if (!this._isChannelCh2)
                             {
@@ -398,15 +398,15 @@ namespace MinDSensor5
                                 }
                             }
 
-                            Console.WriteLine("::{2}:{0}:{1} {3}", sbBuffer.Count, DateTime.Now.ToString("HH:mm:ss.fff"), _comName, _serialPort.BytesToRead);
+                            Console.WriteLine("::{2}:{0}:{1} {3}", recvBuffer.Count, DateTime.Now.ToString("HH:mm:ss.fff"), _comName, _serialPort.BytesToRead);
 
                             // A batch of more than 500 values is dropped rather than stored, and
                             // the buffer is emptied either way.
-                            if (sbBuffer.Count <= 500)
+                            if (recvBuffer.Count <= 500)
                             {
-                                _dm.Add(sbBuffer.ToArray());
+                                _dm.Add(recvBuffer.ToArray());
                             }
-                            sbBuffer = new List<double>();
+                            recvBuffer = new List<double>();
                         }
                         else
                         {
@@ -452,7 +452,7 @@ namespace MinDSensor5
                             if (n > 1023)
                             {
                                 Console.WriteLine("1023以上 " + n);
-                                SearchKoronRoop();
+                                SearchColonLoop();
                                 continue;
                             }
 
@@ -460,7 +460,7 @@ namespace MinDSensor5
                             // 0.11.
                             recv = ((n / 1023.0) * 218.0) - 109;
                             Console.WriteLine("DATA:" + Math.Round(recv,2));
-                            sbBuffer.Add(Math.Round(recv,2));
+                            recvBuffer.Add(Math.Round(recv,2));
                         }
                     }
                     catch (Exception ex)
