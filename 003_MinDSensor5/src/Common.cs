@@ -75,13 +75,13 @@ namespace MinDSensor5
             Encoding enc = Encoding.GetEncoding("Shift_JIS");
             // mode true appends to an existing file and false replaces it; the file is created
             // when absent.
-            StreamWriter sr = new StreamWriter(
+            StreamWriter sw = new StreamWriter(
                           FilenamePath, mode, enc);
 
             // Writes the string as given; any line breaks must already be in writestr.
-            sr.Write(writestr);
+            sw.Write(writestr);
            
-            sr.Close();
+            sw.Close();
 
         }
 
@@ -129,8 +129,8 @@ namespace MinDSensor5
         {
             double _avgX = 0;
             double _avgY = 0;
-            double _X = 0;
-            double _Y = 0;
+            double _varX = 0;
+            double _varY = 0;
             double _sX = 0;
             double _sY = 0;
             double _sXY = 0;
@@ -161,14 +161,14 @@ namespace MinDSensor5
 
             for (int i = 0; i < Length; i++)
             {
-                _X += (xArray[i] - _avgX) * (xArray[i] - _avgX);
-                _Y += (yArray[i] - _avgY) * (yArray[i] - _avgY);
+                _varX += (xArray[i] - _avgX) * (xArray[i] - _avgX);
+                _varY += (yArray[i] - _avgY) * (yArray[i] - _avgY);
             }
-            _X /= Length;
-            _Y /= Length;
+            _varX /= Length;
+            _varY /= Length;
 
-            _sX = Math.Sqrt(_X);
-            _sY = Math.Sqrt(_Y);
+            _sX = Math.Sqrt(_varX);
+            _sY = Math.Sqrt(_varY);
             // Guards the division below; a constant series has zero deviation.
             if (_sX == 0 || _sY == 0)
             {
