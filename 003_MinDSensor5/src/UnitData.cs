@@ -663,7 +663,6 @@ namespace MinDSensor5
 		private void CalcBandPeak()
 		{
 			int[] Fmax=new int[6];
-			int Tmp=0;
 			int temp=0;
 			for(int i=15;i<=23;i++)
 			{
@@ -770,10 +769,9 @@ namespace MinDSensor5
 
 			for(int i=0;i<=5;i++)
 			{
-				Tmp=Fmax[i];
-				if(temp<Tmp)
+				if(temp<Fmax[i])
 				{
-					temp=Tmp;
+					temp=Fmax[i];
 					index=i;
 				}
 			}
