@@ -247,9 +247,8 @@ namespace AlphaHidDevice
             Security.bInheritHandle = Convert.ToInt32(true);
             Security.nLength = Marshal.SizeOf(Security);
             HidD_GetHidGuid(ref gHid);
-            // 16 | 2 is DIGCF_DEVICEINTERFACE | DIGCF_PRESENT, which limits the set to interfaces
-            // of units attached now.
-            hDevInfo = SetupDiGetClassDevs(ref gHid, null, 0, 16 | 2);
+            // DIGCF_PRESENT limits the set to interfaces of units attached now.
+            hDevInfo = SetupDiGetClassDevs(ref gHid, null, 0, DIGCF_DEVICEINTERFACE | DIGCF_PRESENT);
             DevInterfaceData.cbSize = Marshal.SizeOf(DevInterfaceData);
 
             Regex vidRegex = new Regex(Device_Vid_String, RegexOptions.Compiled | RegexOptions.IgnoreCase);
